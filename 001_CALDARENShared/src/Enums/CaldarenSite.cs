@@ -1,0 +1,10 @@
+namespace CALDAREN.Shared.Enums
+{
+    public enum CaldarenSite
+    {
+        /// <summary>
+        /// Numbered 0 to 2 in this order; adding a member in between shifts later values.
+        /// </summary>
+        Asia, Eu, Usa
+    }
+}

@@ -1,0 +1,61 @@
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Threading.Tasks;
+using CALDAREN.Shared.Models;
+using CALDAREN.Shared.ViewModels;
+
+namespace CALDAREN.Client.Interfaces
+{
+    public interface IPreferences
+    {
+        Task<UserPreferences> GetUserPreferences();
+        Task<HttpResponseMessage> UpdateUserDetails(UserPreferences postModel);
+        Task<HttpResponseMessage> UpdateUserPassword(UserPassword postModel);
+        Task UpdateDateFormat(string displayDateFormat);
+    }
+
+#pragma warning disable CS1591
+    public class PreferencesService : IPreferences
+    {
+        private readonly HttpClient _http;
+
+        public PreferencesService(IHttpClientFactory clientFactory)
+        {
+            _http = clientFactory.CreateClient("CALDAREN.ServerAPI");
+        }
+
+        public async Task<UserPreferences> GetUserPreferences()
+        {
+            // GetAsync does not throw on an error status, so the body is deserialized whatever the
+            // response was.
+            var response = await _http.GetAsync("api/preferences/getUserPreferences");
+            var result = await response.Content.ReadFromJsonAsync<UserPreferences>();
+
+            return result;
+        }
+
+        public async Task<HttpResponseMessage> UpdateUserDetails(UserPreferences postModel)
+        {
+            // The raw response is returned, and both the status check and any error body are left
+            // to the caller.
+            var response = await _http.PutAsJsonAsync("api/preferences/UpdateUserDetails", postModel);
+
+            return response;
+        }
+
+        public async Task<HttpResponseMessage> UpdateUserPassword(UserPassword postModel)
+        {
+            var response = await _http.PutAsJsonAsync("api/preferences/UpdatePassword", postModel);
+
+            return response;
+        }
+
+        public async Task UpdateDateFormat(string displayDateFormat)
+        {
+            // The call sends no body and the response is never read, so it completes the same way
+            // whether the update succeeded or not.
+            var response = await _http.PutAsync("api/preferences/updateDateFormat?displayDateFormat=" + displayDateFormat, null);          
+        }
+    }
+}
+#pragma warning restore CS1591
