@@ -3,7 +3,7 @@ namespace CALDAREN.Shared.Enums;
 public enum IdeaNavBtns
 {
     /// <summary>
-    /// Names are lowercase, so ToString returns lowercase text; renaming changes that text.
+    /// Names are PascalCase, so ToString returns PascalCase text; renaming changes that text.
     /// </summary>
-    overview, navTable, commentary, events, research, conditions, companyFilings, notes, contacts
+    Overview, NavTable, Commentary, Events, Research, Conditions, CompanyFilings, Notes, Contacts
 }

@@ -238,7 +238,7 @@ namespace CALDAREN.Shared.Models
         /// <summary>
         /// Only the overview button is present at start.
         /// </summary>
-        private List<Enums.IdeaNavBtns> _ideaNavBtns = new List<Enums.IdeaNavBtns> { Enums.IdeaNavBtns.overview };
+        private List<Enums.IdeaNavBtns> _ideaNavBtns = new List<Enums.IdeaNavBtns> { Enums.IdeaNavBtns.Overview };
         public List<Enums.IdeaNavBtns> IdeaNavBtns
         {
             get => _ideaNavBtns;

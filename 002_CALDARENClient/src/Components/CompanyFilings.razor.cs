@@ -5,10 +5,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using CALDAREN.Client.Interfaces;
 using CALDAREN.Client.State;
-using CALDAREN.Client.Utilities;
 using CALDAREN.Shared.Enums;
 using CALDAREN.Shared.Models;
-using CALDAREN.Shared.SiteDtos;
 
 
 namespace CALDAREN.Client.Components

@@ -3,12 +3,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using CALDAREN.Client.State;
-using CALDAREN.Client.Utilities;
 using CALDAREN.Shared.Enums;
 using CALDAREN.Client.Interfaces;
 using System;
-using CALDAREN.Shared.SiteDtos;
-using CALDAREN.Shared.Routing;
 using CALDAREN.Shared.Models;
 
 namespace CALDAREN.Client.Components

@@ -50,8 +50,8 @@ public class Disclaimer : ComponentBase
         switch ((CaldarenSite)Enum.Parse(typeof(CaldarenSite), site))
         {
             case CaldarenSite.Asia: _disclaimer = "https://site-one.example/layoutimages/Asia_Disclaimer.pdf"; break;
-            case CaldarenSite.Europe: _disclaimer = "https://site-two.example/layoutimages/EU_Disclaimer.pdf"; break;
-            case CaldarenSite.America: _disclaimer = "https://site-three.example/layoutimages/US_Disclaimer.pdf"; break;
+            case CaldarenSite.Eu: _disclaimer = "https://site-two.example/layoutimages/EU_Disclaimer.pdf"; break;
+            case CaldarenSite.Usa: _disclaimer = "https://site-three.example/layoutimages/US_Disclaimer.pdf"; break;
         }
     }
 }

@@ -72,10 +72,10 @@ namespace CALDAREN.Client.Components
                 body.OpenElement(23, "input");
                 body.AddAttribute(24, "id", "MaFilter");
                 body.AddAttribute(25, "type", "checkbox");
-                body.AddAttribute(26, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => { SetFilters(IdeaType.MergerArbitrage, e.Value); }));
+                body.AddAttribute(26, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => { SetFilters(IdeaType.MA, e.Value); }));
                 // Each checkbox reflects _filters on every render, so Clear unticks them all at
                 // the next re-render.
-                body.AddAttribute(27, "checked", _filters.Contains(IdeaType.MergerArbitrage));
+                body.AddAttribute(27, "checked", _filters.Contains(IdeaType.MA));
                 // The input is hidden and the styled label next to it is the visible toggle; the
                 // label's "for" must match this id.
                 body.AddAttribute(28, "hidden", true);
@@ -86,8 +86,8 @@ namespace CALDAREN.Client.Components
                 body.OpenElement(31, "input");
                 body.AddAttribute(32, "id", "HcFilter");
                 body.AddAttribute(33, "type", "checkbox");
-                body.AddAttribute(34, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => { SetFilters(IdeaType.HoldingCompanies, e.Value); }));
-                body.AddAttribute(35, "checked", _filters.Contains(IdeaType.HoldingCompanies));
+                body.AddAttribute(34, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => { SetFilters(IdeaType.HC, e.Value); }));
+                body.AddAttribute(35, "checked", _filters.Contains(IdeaType.HC));
                 body.AddAttribute(36, "hidden", true);
                 body.CloseElement();
                 body.AddMarkupContent(37, "\r\n\t\t");
@@ -96,8 +96,8 @@ namespace CALDAREN.Client.Components
                 body.OpenElement(39, "input");
                 body.AddAttribute(40, "id", "SsFilter");
                 body.AddAttribute(41, "type", "checkbox");
-                body.AddAttribute(42, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => { SetFilters(IdeaType.SpecialSituations, e.Value); }));
-                body.AddAttribute(43, "checked", _filters.Contains(IdeaType.SpecialSituations));
+                body.AddAttribute(42, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => { SetFilters(IdeaType.SS, e.Value); }));
+                body.AddAttribute(43, "checked", _filters.Contains(IdeaType.SS));
                 body.AddAttribute(44, "hidden", true);
                 body.CloseElement();
                 body.AddMarkupContent(45, "\r\n\t\t");
@@ -106,8 +106,8 @@ namespace CALDAREN.Client.Components
                 body.OpenElement(47, "input");
                 body.AddAttribute(48, "id", "ScFilter");
                 body.AddAttribute(49, "type", "checkbox");
-                body.AddAttribute(50, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => { SetFilters(IdeaType.ShareClass, e.Value); }));
-                body.AddAttribute(51, "checked", _filters.Contains(IdeaType.ShareClass));
+                body.AddAttribute(50, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => { SetFilters(IdeaType.SC, e.Value); }));
+                body.AddAttribute(51, "checked", _filters.Contains(IdeaType.SC));
                 body.AddAttribute(52, "hidden", true);
                 body.CloseElement();
                 body.AddMarkupContent(53, "\r\n\t\t");
@@ -192,10 +192,10 @@ namespace CALDAREN.Client.Components
             {
                 Model.Filters = new List<IdeaType>
                 {
-                    IdeaType.MergerArbitrage,
-                    IdeaType.HoldingCompanies,
-                    IdeaType.SpecialSituations,
-                    IdeaType.ShareClass
+                    IdeaType.MA,
+                    IdeaType.HC,
+                    IdeaType.SS,
+                    IdeaType.SC
                 };
             }
             else

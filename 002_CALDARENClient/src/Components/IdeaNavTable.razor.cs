@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using CALDAREN.Client.Interfaces;
 using CALDAREN.Client.State;
-using CALDAREN.Client.Utilities;
 using CALDAREN.Shared.Enums;
 using CALDAREN.Shared.Models;
 
@@ -56,7 +55,7 @@ namespace CALDAREN.Client.Components
                 {
                     // The NAVTABLE button goes into the list shared through Model only when a
                     // table comes back, so other components list it only when there is data.
-                    _ideaNavBtns.Add(IdeaNavBtns.NAVTABLE);
+                    _ideaNavBtns.Add(IdeaNavBtns.NavTable);
                 }
             }
             catch

@@ -8,11 +8,6 @@ using CALDAREN.Shared.Requests;
 
 namespace CALDAREN.Client.Interfaces
 {
-    public interface IMergerArbitrage
-    {
-        Task<List<MergerArbitrage>> GetMergerArbitrages(CaldarenSite site, bool isArchived);
-    }
-
 #pragma warning disable CS1591
     public class MergerArbitrageService : IMergerArbitrage
     {

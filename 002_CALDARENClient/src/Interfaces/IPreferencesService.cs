@@ -2,18 +2,9 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
 using CALDAREN.Shared.Models;
-using CALDAREN.Shared.ViewModels;
 
 namespace CALDAREN.Client.Interfaces
 {
-    public interface IPreferences
-    {
-        Task<UserPreferences> GetUserPreferences();
-        Task<HttpResponseMessage> UpdateUserDetails(UserPreferences postModel);
-        Task<HttpResponseMessage> UpdateUserPassword(UserPassword postModel);
-        Task UpdateDateFormat(string displayDateFormat);
-    }
-
 #pragma warning disable CS1591
     public class PreferencesService : IPreferences
     {

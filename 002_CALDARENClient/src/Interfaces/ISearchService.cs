@@ -8,12 +8,6 @@ using CALDAREN.Shared.Requests;
 
 namespace CALDAREN.Client.Interfaces
 {
-    public interface ISearch
-    {
-        Task<PagedResult<Commentary>> FuzzySearch(string searchTerm, int page, int pageSize);
-        Task<List<IdeaSearchResult>> GetIdeas(CaldarenSite site);
-    }
-
 #pragma warning disable CS1591
     public class ISearchService : ISearch
     {

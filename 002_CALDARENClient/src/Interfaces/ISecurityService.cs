@@ -115,12 +115,12 @@ namespace CALDAREN.Client.Interfaces
 
         public string GetCaldarenSiteRootUrl(CaldarenSite site)
         {
-            // Any site other than AS and EU, including enum values added later, falls through to
+            // Any site other than Asia and Eu, including enum values added later, falls through to
             // the US root.
             switch (site)
             { 
-                case CaldarenSite.AS: return "https://asia.research-portal.example";                
-                case CaldarenSite.EU: return "https://eu.research-portal.example";                
+                case CaldarenSite.Asia: return "https://asia.research-portal.example";                
+                case CaldarenSite.Eu: return "https://eu.research-portal.example";                
                 default: return "https://us.research-portal.example";                
             }                        
         }

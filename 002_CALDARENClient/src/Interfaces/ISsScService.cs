@@ -10,7 +10,14 @@ namespace CALDAREN.Client.Interfaces
 {
     public interface ISsScService
     {
+        /// <summary>
+        /// isArchived selects archived or current ideas.
+        /// </summary>
         Task<List<SS>> GetSSIdeas(CaldarenSite site, bool isArchived);
+
+        /// <summary>
+        /// Takes no archived flag, unlike GetSSIdeas.
+        /// </summary>
         Task<List<SC>> GetSCIdeas(CaldarenSite site);
     }
 

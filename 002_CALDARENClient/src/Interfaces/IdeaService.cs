@@ -7,19 +7,6 @@ using CALDAREN.Shared.Requests;
 
 namespace CALDAREN.Client.Interfaces
 {
-    public interface IIdeaService
-    {
-        Task<Idea> Get(CaldarenSite site, string ideaGuid);
-        Task<NavTable> GetNav(CaldarenSite site, string ideaGuid);
-        Task<PagedResult<IdeaCondition>> GetConditionsForIdeaPaged(CaldarenSite site, string ideaGuid, int page, int pageSize);
-        Task<PagedResult<IdeaResource>> GetResearchForIdeaPaged(CaldarenSite site, string ideaGuid, int page, int pageSize);
-        Task<PagedResult<IdeaContact>> GetContactsForIdeaPaged(CaldarenSite site, string ideaGuid, int page, int pageSize);
-        Task<PagedResult<IdeaResource>> GetCompanyFilingsForIdeaPaged(CaldarenSite site, string ideaGuid, int page, int pageSize);
-        Task<PagedResult<IdeaResource>> GetNotesForIdeaPaged(CaldarenSite site, string ideaGuid, int page, int pageSize);
-        Task<PagedResult<IdeaResource>> GetResearchForSitePaged(CaldarenSite site, int page, int pageSize);
-        Task<PagedResult<Idea>> GetFavourites(CaldarenSite site, int page, int pageSize);
-    }
-
 #pragma warning disable CS1591
     /// <summary>
     /// All calls use the named client "CALDAREN.ServerAPI", so the relative paths below resolve
@@ -37,7 +24,7 @@ namespace CALDAREN.Client.Interfaces
         public async Task<Idea> Get(CaldarenSite site, string ideaGuid)
         {
             // GetFromJsonAsync throws HttpRequestException on a non-success status. The site is
-            // written by its enum name, so CaldarenSite.EU gives site=EU.
+            // written by its enum name, so CaldarenSite.Eu gives site=Eu.
             var result = await _http.GetFromJsonAsync<Idea>($"api/idea/Get?site={site}&id={ideaGuid}");
 
             return result;

@@ -183,13 +183,13 @@ namespace CALDAREN.Client.Nav
         {
             switch (Model.CaldarenSite)
             {
-                case CaldarenSite.CaldarenAsia:
+                case CaldarenSite.Asia:
                     _disclaimer = "https://region-one.example/layoutimages/Asia_Disclaimer.pdf";
                     break;
-                case CaldarenSite.CaldarenEu:
+                case CaldarenSite.Eu:
                     _disclaimer = "https://region-two.example/layoutimages/EU_Disclaimer.pdf";
                     break;
-                case CaldarenSite.CaldarenUs:
+                case CaldarenSite.Usa:
                     _disclaimer = "https://region-three.example/layoutimages/US_Disclaimer.pdf";
                     break;
                 default:

@@ -18,7 +18,7 @@ namespace CALDAREN.Client.Nav
             (IdeaNavBtns.Events, "IdeaNavEvents", "events", "Events"),
             (IdeaNavBtns.Research, "IdeaNavResearch", "research", "Research"),
             (IdeaNavBtns.Conditions, "IdeaNavConditions", "conditions", "Conditions"),
-            (IdeaNavBtns.Filings, "IdeaNavFilings", "companyFilings", "Company filings"),
+            (IdeaNavBtns.CompanyFilings, "IdeaNavFilings", "companyFilings", "Company filings"),
             (IdeaNavBtns.Notes, "IdeaNavNotes", "notes", "Notes"),
             (IdeaNavBtns.Contacts, "IdeaNavContacts", "contacts", "Contacts"),
         };

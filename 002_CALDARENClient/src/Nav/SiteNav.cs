@@ -32,28 +32,28 @@ namespace CALDAREN.Client.Nav
         __builder.AddMarkupContent(6, "\r\n");
       // Only the button matching the current Model.CaldarenSite gets the active class; the others
       // get an empty string, so at most one region button is highlighted.
-      string asiaActive = Model.CaldarenSite == CaldarenSite.ASIA ? "site-nav__caldaren-site-btns__active" : "";
-      string euActive = Model.CaldarenSite == CaldarenSite.EU ? "site-nav__caldaren-site-btns__active" : "";
-      string usaActive = Model.CaldarenSite == CaldarenSite.USA ? "site-nav__caldaren-site-btns__active" : "";
+      string asiaActive = Model.CaldarenSite == CaldarenSite.Asia ? "site-nav__caldaren-site-btns__active" : "";
+      string euActive = Model.CaldarenSite == CaldarenSite.Eu ? "site-nav__caldaren-site-btns__active" : "";
+      string usaActive = Model.CaldarenSite == CaldarenSite.Usa ? "site-nav__caldaren-site-btns__active" : "";
         __builder.AddContent(7, "      ");
         __builder.OpenElement(8, "button");
         __builder.AddAttribute(9, "class", "btn btn-primary site-nav__caldaren-site-btns remove-btn-outline " + asiaActive);
         __builder.AddAttribute(10, "type", "button");
-        __builder.AddAttribute<MouseEventArgs>(11, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => SetSite(CaldarenSite.ASIA)));
+        __builder.AddAttribute<MouseEventArgs>(11, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => SetSite(CaldarenSite.Asia)));
         __builder.AddMarkupContent(12, "\r\n      \tASIA\r\n\t  ");
         __builder.CloseElement();
         __builder.AddMarkupContent(13, "\r\n      ");
         __builder.OpenElement(14, "button");
         __builder.AddAttribute(15, "class", "btn btn-primary site-nav__caldaren-site-btns remove-btn-outline " + euActive);
         __builder.AddAttribute(16, "type", "button");
-        __builder.AddAttribute<MouseEventArgs>(17, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => SetSite(CaldarenSite.EU)));
+        __builder.AddAttribute<MouseEventArgs>(17, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => SetSite(CaldarenSite.Eu)));
         __builder.AddMarkupContent(18, "\r\n      \tEU\r\n\t  ");
         __builder.CloseElement();
         __builder.AddMarkupContent(19, "\r\n      ");
         __builder.OpenElement(20, "button");
         __builder.AddAttribute(21, "class", "btn btn-primary site-nav__caldaren-site-btns remove-btn-outline " + usaActive);
         __builder.AddAttribute(22, "type", "button");
-        __builder.AddAttribute<MouseEventArgs>(23, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => SetSite(CaldarenSite.USA)));
+        __builder.AddAttribute<MouseEventArgs>(23, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => SetSite(CaldarenSite.Usa)));
         __builder.AddMarkupContent(24, "\r\n      \tUSA\r\n\t  ");
         __builder.CloseElement();
         __builder.AddMarkupContent(25, "\r\n  ");
@@ -148,8 +148,8 @@ namespace CALDAREN.Client.Nav
 		// no-access modal instead of navigating.
 		if(Model.UserHasSiteAccess(site)){
 			Model.CaldarenSite = site;
-			// The route is relative and built from the enum name, e.g. CaldarenSite.EU navigates
-			// to "EU/dashboard" under the app base path. Renaming an enum member therefore changes
+			// The route is relative and built from the enum name, e.g. CaldarenSite.Eu navigates
+			// to "Eu/dashboard" under the app base path. Renaming an enum member therefore changes
 			// the URL.
 			Navigation.NavigateTo($"{Model.CaldarenSite}/dashboard");
 		}else {

@@ -140,7 +140,7 @@ namespace CALDAREN.Client.Pages
                         builder.AddContent(51, (MarkupString)alert.Commentary.Content);
                         builder.CloseElement();
                     }
-                    else if (alert.Type == AlertType.Resource)
+                    else if (alert.Type == AlertType.Research)
                     {
                         builder.OpenElement(52, "a");
                         // The href is the URL produced by the most recent GenerateUrl call. It

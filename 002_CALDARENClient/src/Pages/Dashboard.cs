@@ -39,8 +39,8 @@ namespace CALDAREN.Client.Pages
 	private bool isGetCommentariesLoading = true;
 
 	private PagedResult<Commentary> _commentariesPaged;
-	private List<Idea> _mostRead;
-	private PagedResult<Idea> _mostReadPaged;
+	private List<CALDAREN.Shared.Models.Idea> _mostRead;
+	private PagedResult<CALDAREN.Shared.Models.Idea> _mostReadPaged;
 	private List<Commentary> _displayCommentaries;
 
 	[CascadingParameter(Name = "ErrorComponent")] protected IErrorComponent ErrorComponent { get; set; }
@@ -408,7 +408,7 @@ namespace CALDAREN.Client.Pages
 		await CheckActiveUserDeviceIsAvailable();
 		// All four types are always requested; Filters are applied on the client when building the
 		// display list.
-		List<IdeaType> types = new List<IdeaType>() { IdeaType.Commentary, IdeaType.Idea, IdeaType.Ticket, IdeaType.Magazine };
+		List<IdeaType> types = new List<IdeaType>() { IdeaType.MA, IdeaType.HC, IdeaType.SS, IdeaType.SC };
 		try
 		{
 			_commentariesPaged =

@@ -7,7 +7,6 @@ using CALDAREN.Client.Components;
 using CALDAREN.Client.Interfaces;
 using CALDAREN.Client.Layouts;
 using CALDAREN.Client.Nav;
-using CALDAREN.Client.Services;
 using CALDAREN.Client.State;
 using CALDAREN.Shared.Enums;
 using CALDAREN.Shared.Models;

@@ -8,12 +8,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CALDAREN.Client.Components;
-using CALDAREN.Client.Infrastructure;
 using CALDAREN.Client.Interfaces;
 using CALDAREN.Client.Layouts;
-using CALDAREN.Client.Models;
 using CALDAREN.Client.Nav;
-using CALDAREN.Client.Services;
 using CALDAREN.Client.State;
 using CALDAREN.Shared.Enums;
 using CALDAREN.Shared.Models;
@@ -154,7 +151,7 @@ namespace CALDAREN.Client.Pages
         {
             // Compact single-column cards only when the screen is medium or smaller and the list
             // view is chosen; all other cases use the grid.
-            if (IsMediumOrSmaller && Model.ViewToggle == ViewToggle.List)
+            if (IsMediumOrSmaller && Model.ViewToggle == CALDAREN.Shared.Enums.ViewToggle.List)
             {
                 if (_commentaries.Count == 0)
                 {

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CALDAREN.Client.Components;
-using CALDAREN.Client.Enums;
 using CALDAREN.Client.Interfaces;
 using CALDAREN.Client.Nav;
 using CALDAREN.Client.State;

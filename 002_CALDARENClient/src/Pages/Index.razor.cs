@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Routing;
 using CALDAREN.Client.State;
 using CALDAREN.Shared.Enums;
-using CALDAREN.Shared.Constants;
 
 namespace CALDAREN.Client.Pages
 {

@@ -88,7 +88,7 @@ namespace CALDAREN.Client.State
                         Model.ShowReadAlerts = false;
                         // Filters and nav buttons are always reset on load rather than taken from
                         // storage.
-                        Model.Filters = new List<IdeaType> { IdeaType.Flash, IdeaType.Update, IdeaType.Comment, IdeaType.Summary }; // default filters
+                        Model.Filters = new List<IdeaType> { IdeaType.MA, IdeaType.HC, IdeaType.SS, IdeaType.SC }; // default filters
                         Model.IdeaNavBtns = new List<IdeaNavBtns>();
                         isDeserializing = false;
                     }
