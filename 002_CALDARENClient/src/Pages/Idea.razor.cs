@@ -187,6 +187,9 @@ namespace CALDAREN.Client.Pages
             builder.CloseElement();
 
             builder.CloseElement();
+
+            builder.OpenComponent<Components.PremiumLockedModal>(66);
+            builder.CloseComponent();
         }
 
         /// <summary>
