@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 using CALDAREN.Client.Interfaces;
+using CALDAREN.Client.State;
 using CALDAREN.Shared.Models;
 
 namespace CALDAREN.Client
@@ -31,7 +32,8 @@ namespace CALDAREN.Client
                 .AddHttpMessageHandler<BaseAddressAuthorizationMessageHandler>();
 
             // Role claims named "role" feed IsInRole, e.g. the region roles on the secured page.
-            services.AddApiAuthorization(options => options.UserOptions.RoleClaim = "role");
+            services.AddApiAuthorization(options => options.UserOptions.RoleClaim = "role")
+                .AddAccountClaimsPrincipalFactory<RolesClaimsPrincipalFactory>();
 
             services.AddSingleton<IAppViewState, AppViewState>();
 

@@ -23,6 +23,7 @@ app.Services.GetRequiredService<StubStore>();
 
 app.UseBlazorFrameworkFiles();
 app.UseStaticFiles();
+app.MapStaticAssets();
 app.UseAuthentication();
 // Every api/ path needs a valid access token, whatever else is wrong with the request.
 app.Use(async (ctx, next) =>
