@@ -5,8 +5,9 @@ using System.Text;
 namespace CALDAREN.ServerStub;
 
 /// <summary>
-/// AES-256-CBC with PKCS7 padding. The key is SHA-256 of the UTF-8 key setting, and the code is
-/// Base64 of a random 16-byte IV followed by the ciphertext.
+/// The client's scheme read back: the key is SHA-256 of the UTF-8 key setting; the code is Base64
+/// of a 16-byte IV, the text XORed with HMAC-SHA256(key, IV + block number) per 32-byte block, and
+/// an HMAC-SHA256 tag over IV and ciphertext.
 /// </summary>
 public static class ExpiryCode
 {
@@ -14,28 +15,21 @@ public static class ExpiryCode
     public static string Decrypt(string code, string key)
     {
         if (string.IsNullOrEmpty(code) || key == null) return null;
-        try
-        {
-            var data = Convert.FromBase64String(code);
-            if (data.Length < 32 || data.Length % 16 != 0) return null;
-            using var aes = Aes.Create();
-            aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(key));
-            var plain = aes.DecryptCbc(data.AsSpan(16), data.AsSpan(0, 16), PaddingMode.PKCS7);
-            return Encoding.UTF8.GetString(plain);
-        }
-        catch (Exception e) when (e is FormatException or CryptographicException)
-        {
-            return null;
-        }
-    }
+        byte[] data;
+        try { data = Convert.FromBase64String(code); }
+        catch (FormatException) { return null; }
+        if (data.Length < 48) return null;
 
-    /// <summary>The client's side of the same scheme, kept here so tests can make codes.</summary>
-    public static string Encrypt(string text, string key)
-    {
-        using var aes = Aes.Create();
-        aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(key));
-        var iv = RandomNumberGenerator.GetBytes(16);
-        var cipher = aes.EncryptCbc(Encoding.UTF8.GetBytes(text), iv, PaddingMode.PKCS7);
-        return Convert.ToBase64String(iv.Concat(cipher).ToArray());
+        var keyBytes = SHA256.HashData(Encoding.UTF8.GetBytes(key));
+        var iv = data[..16];
+        var cipher = data[16..^32];
+        if (!CryptographicOperations.FixedTimeEquals(HMACSHA256.HashData(keyBytes, iv.Concat(cipher).ToArray()), data[^32..])) return null;
+
+        for (int block = 0; block * 32 < cipher.Length; block++)
+        {
+            var keyStream = HMACSHA256.HashData(keyBytes, iv.Concat(BitConverter.GetBytes(block)).ToArray());
+            for (int i = block * 32; i < Math.Min(cipher.Length, block * 32 + 32); i++) cipher[i] ^= keyStream[i - block * 32];
+        }
+        return Encoding.UTF8.GetString(cipher);
     }
 }

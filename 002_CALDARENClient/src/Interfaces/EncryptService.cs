@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Microsoft.Extensions.Configuration;
@@ -7,8 +8,10 @@ namespace CALDAREN.Client.Interfaces
 {
 #pragma warning disable CS1591
     /// <summary>
-    /// AES-256-CBC with a key derived (SHA-256) from the "EncryptionKey" setting; the random IV
-    /// travels in front of the ciphertext, so the server reads the value back with the same key.
+    /// Encrypts with the "EncryptionKey" setting so the server can read the value back. The
+    /// browser's runtime offers hashing but no AES, so the cipher is HMAC-SHA256 in counter mode:
+    /// random 16-byte IV, the text XORed with HMAC(key, IV + block number), then an HMAC tag over
+    /// IV and ciphertext; Base64 of IV + ciphertext + tag.
     /// </summary>
     public class EncryptService : IEncrypt
     {
@@ -21,16 +24,19 @@ namespace CALDAREN.Client.Interfaces
 
         public string EncryptString(string value)
         {
-            using var aes = Aes.Create();
-            aes.Key = _key;
-            aes.GenerateIV();
-            var cipher = aes.EncryptCbc(Encoding.UTF8.GetBytes(value), aes.IV);
+            var iv = RandomNumberGenerator.GetBytes(16);
+            var cipher = Encoding.UTF8.GetBytes(value);
+            for (int block = 0; block * 32 < cipher.Length; block++)
+            {
+                var keyStream = HMACSHA256.HashData(_key, iv.Concat(BitConverter.GetBytes(block)).ToArray());
+                for (int i = block * 32; i < Math.Min(cipher.Length, block * 32 + 32); i++)
+                {
+                    cipher[i] ^= keyStream[i - block * 32];
+                }
+            }
+            var tag = HMACSHA256.HashData(_key, iv.Concat(cipher).ToArray());
 
-            var result = new byte[aes.IV.Length + cipher.Length];
-            aes.IV.CopyTo(result, 0);
-            cipher.CopyTo(result, aes.IV.Length);
-
-            return Convert.ToBase64String(result);
+            return Convert.ToBase64String(iv.Concat(cipher).Concat(tag).ToArray());
         }
     }
 }
