@@ -153,7 +153,7 @@ namespace CALDAREN.Client.Components
             // Fewer than four stored filters is a partial selection and is edited as is.
             if (Model.Filters.Count() < 4)
             {
-                _filters = Model.Filters;
+                _filters = Model.Filters.ToList();
             }
             else
             {

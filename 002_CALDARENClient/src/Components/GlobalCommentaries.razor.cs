@@ -430,6 +430,20 @@ namespace CALDAREN.Client.Components
             {
                 GetGlobalData();
             }
+            else
+            {
+                ContinueAfter(Model.GlobalCommentariesData.Count, out globalCommentariesPageCount, out isMoreGlobalDataAvailable);
+            }
+        }
+
+        /// <summary>
+        /// A list kept from before (another visit, or a reload) goes on from the page after the ones
+        /// it holds; a short last page means there is nothing more.
+        /// </summary>
+        private void ContinueAfter(int count, out int nextPage, out bool isMoreAvailable)
+        {
+            nextPage = count / ITEMS_PER_PAGE + 1;
+            isMoreAvailable = count % ITEMS_PER_PAGE == 0;
         }
         private async Task GetGlobalData()
         {
@@ -452,8 +466,10 @@ namespace CALDAREN.Client.Components
                 // if we already have results, append
                 if (globalCommentariesPageCount > 1)
                 {
-                    // pagination: Append to list because this is not the first page requested
+                    // pagination: Append to list because this is not the first page requested;
+                    // assigning the list again saves the view state.
                     Model.GlobalCommentariesData.AddRange(_globalCommentaries);
+                    Model.GlobalCommentariesData = Model.GlobalCommentariesData;
                 }
                 // else, set list
                 else
@@ -587,9 +603,10 @@ namespace CALDAREN.Client.Components
                     // save results to model
                     Model.StoredEventsData.Usa.EventsLastUpdated = DateTime.Now;
                 }
-                // Needed because this method also runs from initialisation rather than only from
-                // an event callback, so the pane has to be told to re-render with the new cards.
-                StateHasChanged();
+                // The site's list changed in place; assigning the container again saves the view
+                // state and re-renders the pane (this also runs from initialisation, not only from
+                // an event callback).
+                Model.StoredEventsData = Model.StoredEventsData;
             }
             catch (Exception e)
             {
@@ -700,8 +717,8 @@ namespace CALDAREN.Client.Components
                     // save results to model
                     Model.StoredResearchData.Usa.ResearchLastUpdated = DateTime.Now;
                 }
-                // Re-render so the skeletons are replaced by the research cards.
-                StateHasChanged();
+                // Saves the view state and re-renders, so the skeletons give way to the cards.
+                Model.StoredResearchData = Model.StoredResearchData;
             }
             catch (Exception e)
             {
@@ -761,6 +778,10 @@ namespace CALDAREN.Client.Components
                 {
                     GetEventsData();
                 }
+                else
+                {
+                    ContinueAfter(Model.StoredEventsData.Asia.EventsData.Count, out eventsPageCount, out isMoreEventsDataAvailable);
+                }
             }
 
             // Eu
@@ -771,6 +792,10 @@ namespace CALDAREN.Client.Components
                 {
                     GetEventsData();
                 }
+                else
+                {
+                    ContinueAfter(Model.StoredEventsData.Eu.EventsData.Count, out eventsPageCount, out isMoreEventsDataAvailable);
+                }
             }
 
             // Usa
@@ -780,6 +805,10 @@ namespace CALDAREN.Client.Components
                 if (IsEventsDataStale(Model.StoredEventsData.Usa))
                 {
                     GetEventsData();
+                }
+                else
+                {
+                    ContinueAfter(Model.StoredEventsData.Usa.EventsData.Count, out eventsPageCount, out isMoreEventsDataAvailable);
                 }
             }
         } 
@@ -795,6 +824,10 @@ namespace CALDAREN.Client.Components
                 {
                     GetResearchData();
                 }
+                else
+                {
+                    ContinueAfter(Model.StoredResearchData.Asia.ResearchData.Count, out researchPageCount, out isMoreResearchDataAvailable);
+                }
             }
 
             // Eu
@@ -805,6 +838,10 @@ namespace CALDAREN.Client.Components
                 {
                     GetResearchData();
                 }
+                else
+                {
+                    ContinueAfter(Model.StoredResearchData.Eu.ResearchData.Count, out researchPageCount, out isMoreResearchDataAvailable);
+                }
             }
 
             // Usa
@@ -814,6 +851,10 @@ namespace CALDAREN.Client.Components
                 if (IsResearchDataStale(Model.StoredResearchData.Usa))
                 {
                     GetResearchData();
+                }
+                else
+                {
+                    ContinueAfter(Model.StoredResearchData.Usa.ResearchData.Count, out researchPageCount, out isMoreResearchDataAvailable);
                 }
             }
         }

@@ -38,6 +38,10 @@ namespace CALDAREN.Client.Pages
 
 	private bool isGetCommentariesLoading = true;
 
+	// Nothing is drawn until the user's access to Site and the device are confirmed, so a region
+	// without access, or a replaced device, asks the server for nothing more.
+	private bool hasSiteAccess;
+
 	private PagedResult<Commentary> _commentariesPaged;
 	private List<CALDAREN.Shared.Models.Idea> _mostRead;
 	private PagedResult<CALDAREN.Shared.Models.Idea> _mostReadPaged;
@@ -52,6 +56,10 @@ namespace CALDAREN.Client.Pages
 	{
 		// The list view is used only on medium or smaller screens with the List toggle chosen;
 		// otherwise the grid with a hero card is rendered.
+		if (!hasSiteAccess)
+		{
+			return;
+		}
 		bool showListView = IsMediumOrSmaller && Model.ViewToggle == ViewToggle.List;
 
 		builder.OpenComponent<GlobalCommentaries>(0);
@@ -230,13 +238,28 @@ namespace CALDAREN.Client.Pages
 
 	protected override async Task OnInitializedAsync()
 	{
-	    // Device, preferences and site accesses live on the shared Model and are fetched only when
-	    // one is missing, not on every region page.
-	    if (Model.ActiveUserDevice == null || Model.UserSiteAccesses.Count == 0 || Model.UserPreferences == null)
+	    // Device, preferences and site accesses live on the shared Model; only the missing ones are
+	    // fetched (preferences are not kept across a reload, the device and accesses are), so a
+	    // reload keeps the device it signed in with.
+	    try
 	    {
-			Model.ActiveUserDevice = await _security.SetActiveUserDevice();
-			Model.UserPreferences = await _preferences.GetUserPreferences();
-			Model.UserSiteAccesses = await _security.GetUserSiteAccesses();
+		    if (Model.ActiveUserDevice == null)
+		    {
+			    Model.ActiveUserDevice = await _security.SetActiveUserDevice();
+		    }
+		    if (Model.UserPreferences == null)
+		    {
+			    Model.UserPreferences = await _preferences.GetUserPreferences();
+		    }
+		    if (Model.UserSiteAccesses == null || Model.UserSiteAccesses.Count == 0)
+		    {
+			    Model.UserSiteAccesses = await _security.GetUserSiteAccesses();
+		    }
+	    }
+	    catch (Exception e)
+	    {
+		    this.ErrorComponent.ShowError(e.Message, e.StackTrace);
+		    return;
 	    }
 
 	    // This must follow the load above, because site accesses may have been empty until then.
@@ -247,6 +270,13 @@ namespace CALDAREN.Client.Pages
 		    return;
 	    }
 	    Model.CaldarenSite = this.Site;
+
+	    // A device that another browser has replaced signs out here, before any data is loaded.
+	    if (!await CheckActiveUserDeviceIsAvailable())
+	    {
+		    return;
+	    }
+	    hasSiteAccess = true;
 
 		// Cached commentaries render first so the page is not blank while the refresh below runs.
 		DisplayStoredDashboardData();
@@ -342,20 +372,35 @@ namespace CALDAREN.Client.Pages
 	}
 	
 	private DateTime lastCheck;
-	private async Task CheckActiveUserDeviceIsAvailable()
+
+	/// <summary>
+	/// False when another browser has become the user's active device; the sign-out is then
+	/// started and the caller loads nothing more.
+	/// </summary>
+	private async Task<bool> CheckActiveUserDeviceIsAvailable()
 	{
 		//Checking every minute to see if activedevice is still the active device;
 		if (lastCheck == DateTime.MinValue || lastCheck < DateTime.Now.AddMinutes(-1))
 		{
-			lastCheck = DateTime.Now;
-			if (!await _security.IsActiveUserDeviceAvailable(Model.ActiveUserDevice))
+			try
 			{
-				// The sign-out state must be set first, or the authentication logout route rejects
-				// the request.
-				await SignOutManager.SetSignOutState();
-				navManager.NavigateTo("authentication/logout");
+				if (!await _security.IsActiveUserDeviceAvailable(Model.ActiveUserDevice))
+				{
+					// The sign-out state must be set first, or the authentication logout route rejects
+					// the request.
+					await SignOutManager.SetSignOutState();
+					navManager.NavigateTo("authentication/logout");
+					return false;
+				}
+				lastCheck = DateTime.Now;
+			}
+			catch (Exception e)
+			{
+				this.ErrorComponent.ShowError(e.Message, e.StackTrace);
+				return false;
 			}
 		}
+		return true;
 	}
 
 	/// <summary>
@@ -405,7 +450,11 @@ namespace CALDAREN.Client.Pages
 	private async Task GetCommentaryData()
 	{
 		isGetCommentariesLoading = true;
-		await CheckActiveUserDeviceIsAvailable();
+		if (!await CheckActiveUserDeviceIsAvailable())
+		{
+			isGetCommentariesLoading = false;
+			return;
+		}
 		// All four types are always requested; Filters are applied on the client when building the
 		// display list.
 		List<IdeaType> types = new List<IdeaType>() { IdeaType.MA, IdeaType.HC, IdeaType.SS, IdeaType.SC };
@@ -430,7 +479,8 @@ namespace CALDAREN.Client.Pages
 			nextPageNumber = _commentariesPaged.CurrentPage + 1;
 			StoredDashboardSiteData.TotalPages = _commentariesPaged.TotalPages;
 			StoredDashboardSiteData.LastUpdated = DateTime.Now;
-
+			// The list changed in place; assigning the container again saves the view state.
+			Model.StoredDashboardData = Model.StoredDashboardData;
 		}
 		catch (Exception e)
 		{
@@ -450,7 +500,10 @@ namespace CALDAREN.Client.Pages
 		    StoredMostReadSiteData.LastUpdated == DateTime.MinValue ||
 		    StoredMostReadSiteData.LastUpdated < DateTime.Now.AddMinutes(-cacheInMin))
 		{
-			await CheckActiveUserDeviceIsAvailable();
+			if (!await CheckActiveUserDeviceIsAvailable())
+			{
+				return;
+			}
 
 		    try
 		    {
@@ -458,6 +511,7 @@ namespace CALDAREN.Client.Pages
 		            await _commentaryService.GetMostReadPaged(Site, NUMBER_OF_MOST_READ_ITEMS, Model.Filters);
 			    StoredMostReadSiteData.MostRead = _mostReadPaged.Results.ToList();
 			    StoredMostReadSiteData.LastUpdated = DateTime.Now;
+			    Model.StoredMostReadData = Model.StoredMostReadData;
 			    StateHasChanged();
 		    }
 		    catch (Exception e)
