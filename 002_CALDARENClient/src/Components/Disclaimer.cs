@@ -45,20 +45,14 @@ public class Disclaimer : ComponentBase
 
     protected override void OnParametersSet()
     {
-        // site must name a CaldarenSite member or Enum.Parse throws. Worked out on every
-        // parameter change, so an idea page that moves to another region's idea follows it.
-        _disclaimer = UrlFor((CaldarenSite)Enum.Parse(typeof(CaldarenSite), site));
+        // site must name a CaldarenSite member or Enum.Parse throws. A member without a case here
+        // leaves _disclaimer null, and the link renders with no href. Set on every parameter
+        // change, so an idea page that moves to another region's idea follows it.
+        switch ((CaldarenSite)Enum.Parse(typeof(CaldarenSite), site))
+        {
+            case CaldarenSite.Asia: _disclaimer = "https://site-one.example/layoutimages/Asia_Disclaimer.pdf"; break;
+            case CaldarenSite.Eu: _disclaimer = "https://site-two.example/layoutimages/EU_Disclaimer.pdf"; break;
+            case CaldarenSite.Usa: _disclaimer = "https://site-three.example/layoutimages/US_Disclaimer.pdf"; break;
+        }
     }
-
-    /// <summary>
-    /// The region's disclaimer PDF (also linked from the bottom nav's More menu); null for a
-    /// member without a case here, and the link then renders with no href.
-    /// </summary>
-    public static string UrlFor(CaldarenSite site) => site switch
-    {
-        CaldarenSite.Asia => "https://site-one.example/layoutimages/Asia_Disclaimer.pdf",
-        CaldarenSite.Eu => "https://site-two.example/layoutimages/EU_Disclaimer.pdf",
-        CaldarenSite.Usa => "https://site-three.example/layoutimages/US_Disclaimer.pdf",
-        _ => null
-    };
 }

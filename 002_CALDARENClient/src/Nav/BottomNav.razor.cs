@@ -176,11 +176,25 @@ namespace CALDAREN.Client.Nav
 
         private string _disclaimer { get; set; }
         /// <summary>
-        /// The link of the current region, the same one the idea page's disclaimer shows.
+        /// Sites outside the three listed keep the previous link, which is null until a listed site
+        /// is seen.
         /// </summary>
         private void SetDisclaimer()
         {
-            _disclaimer = Disclaimer.UrlFor(Model.CaldarenSite);
+            switch (Model.CaldarenSite)
+            {
+                case CaldarenSite.Asia:
+                    _disclaimer = "https://region-one.example/layoutimages/Asia_Disclaimer.pdf";
+                    break;
+                case CaldarenSite.Eu:
+                    _disclaimer = "https://region-two.example/layoutimages/EU_Disclaimer.pdf";
+                    break;
+                case CaldarenSite.Usa:
+                    _disclaimer = "https://region-three.example/layoutimages/US_Disclaimer.pdf";
+                    break;
+                default:
+                    break;
+            }
         }
 
         #endregion

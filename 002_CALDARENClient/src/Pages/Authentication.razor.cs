@@ -87,7 +87,7 @@ namespace CALDAREN.Client.Pages
                 Task task = Task.Run(async () =>
                 {
                     Model.ActiveUserDevice = await _security.SetActiveUserDevice();
-                    await InvokeAsync(StateHasChanged);
+                    StateHasChanged();
                 });
                 tasks.Add(task);
 
@@ -95,20 +95,15 @@ namespace CALDAREN.Client.Pages
                 {
                     Model.UserPreferences = await _preferences.GetUserPreferences();
 
-                    await InvokeAsync(StateHasChanged);
+                    StateHasChanged();
                 });
                 tasks.Add(task2);
 
                 Task task3 = Task.Run(async () =>
                 {
                     Model.UserSiteAccesses = await _security.GetUserSiteAccesses();
-                    // The start page opens the current site's dashboard: make it one the user has.
-                    if (!Model.UserHasSiteAccess(Model.CaldarenSite) && Model.UserSiteAccesses.Count > 0)
-                    {
-                        Model.CaldarenSite = Model.UserSiteAccesses[0].Site;
-                    }
 
-                    await InvokeAsync(StateHasChanged);
+                    StateHasChanged();
                 });
                 tasks.Add(task3);
 
@@ -124,27 +119,17 @@ namespace CALDAREN.Client.Pages
 
         /// <summary>
         /// Resets the user data held in Model after logout. Site accesses are reset to an empty
-        /// list instead of null, while the device and preferences are set back to null; the
-        /// caches are emptied.
+        /// list instead of null, while the device and preferences are set back to null.
         /// </summary>
         private async void OnLogOutSucceeded()
         {
-            await Task.Run(async () =>
+            await Task.Run(() =>
             {
                 Model.ActiveUserDevice = null;
                 Model.UserSiteAccesses = new List<UserSiteAccess>();
                 Model.UserPreferences = null;
-                // What was loaded for this user goes too, so whoever signs in next on this browser
-                // gets their own commentaries, search data and alert count.
-                Model.UnreadAlertCount = 0;
-                Model.StoredDashboardData = new StoredDashboardData();
-                Model.StoredMostReadData = new StoredMostReadData();
-                Model.StoredEventsData = new StoredEventsData();
-                Model.StoredResearchData = new StoredResearchData();
-                Model.GlobalCommentariesData = new List<GlobalCommentary>();
-                Model.SearchIdeasData = new List<IdeaSearchResult>();
 
-                await InvokeAsync(StateHasChanged);
+                StateHasChanged();
             });
         }
     }

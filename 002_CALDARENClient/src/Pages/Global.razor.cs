@@ -32,8 +32,7 @@ namespace CALDAREN.Client.Pages
         private bool IsMediumOrSmaller;
 
         private List<GlobalCommentary> _commentaries = new();
-        private int pageCount = 0;
-        private bool isLoading;
+        private int pageCount = 1;
         private PagedResult<GlobalCommentary> _commentariesPaged;
         [CascadingParameter(Name = "ErrorComponent")]
         protected IErrorComponent ErrorComponent { get; set; }
@@ -159,35 +158,39 @@ namespace CALDAREN.Client.Pages
                 + "</g></svg>";
         }
 
-        protected override Task OnInitializedAsync() => LoadMoreCommentaries();
-
-        /// <summary>
-        /// Appends the next page. A call while one is loading, or after the last page, does
-        /// nothing, so the observer firing early or twice neither repeats nor skips a page.
-        /// </summary>
-        protected async Task LoadMoreCommentaries()
+        protected override async Task OnInitializedAsync()
         {
-            if (isLoading || (_commentariesPaged != null && _commentariesPaged.CurrentPage >= _commentariesPaged.TotalPages))
-            {
-                return;
-            }
-            isLoading = true;
             try
             {
-                var paged = await _commentaryService.GetGlobalCommentariesPaged(pageCount + 1, ITEMS_PER_PAGE);
-                _commentaries.AddRange(paged.Results);
-                _commentariesPaged = paged;
-                // The page counter follows the server's answer, so a failed request is tried
-                // again on the next scroll.
-                pageCount = paged.CurrentPage;
+                _commentariesPaged = await _commentaryService.GetGlobalCommentariesPaged(1, ITEMS_PER_PAGE);
+                // This replaces any list already present rather than adding to it.
+                _commentaries = _commentariesPaged.Results.ToList();                   
             }
             catch (Exception e)
             {
-                // On a first failure the list stays empty, so the placeholder cards keep showing
-                // under the error.
+                // On failure the list stays empty, so the placeholder cards keep showing under the
+                // error.
                 ErrorComponent.ShowError(e.Message, e.StackTrace);
             }
-            isLoading = false;
+        }
+
+        protected async Task LoadMoreCommentaries()
+        {
+            // The page counter is advanced before the request, so a failed request still moves on
+            // to the next page number.
+            pageCount++;
+
+            try
+            {
+                _commentariesPaged = await _commentaryService.GetGlobalCommentariesPaged(pageCount, ITEMS_PER_PAGE);                
+                // New results are appended to the cards already shown, with no check for
+                // duplicates.
+                _commentaries.AddRange(_commentariesPaged.Results.ToList());
+            }
+            catch (Exception e)
+            {
+                ErrorComponent.ShowError(e.Message, e.StackTrace);
+            }
         }
     }
 }

@@ -258,7 +258,7 @@ public class DashboardTests : IDisposable
         Assert.Empty(cut.FindAll(".modal"));
 
         cut.FindAll("nav button").Single(b => b.TextContent.Contains("More")).Click();
-        Assert.Equal(new[] { "/alerts", "/myaccount", Disclaimer.UrlFor(CaldarenSite.Eu) }, cut.FindAll(".modal a").Select(a => a.GetAttribute("href")));
+        Assert.Equal(new[] { "/alerts", "/myaccount", "https://region-two.example/layoutimages/EU_Disclaimer.pdf" }, cut.FindAll(".modal a").Select(a => a.GetAttribute("href")));
         cut.FindAll(".modal button").Single(b => b.TextContent == "Sign out").Click();
         cut.WaitForAssertion(() => Assert.EndsWith("/authentication/logout", ctx.Navigation.Uri), Wait);
     }

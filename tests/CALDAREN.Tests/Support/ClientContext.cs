@@ -32,6 +32,7 @@ public class ClientContext : BunitContext
         Services.AddSingleton<IConfiguration>(new ConfigurationBuilder()
             .AddJsonFile(Path.Combine(AppContext.BaseDirectory, "client-appsettings.json")).Build());
 
+        Services.AddSingleton<IRemoteAuthenticationService<RemoteAuthenticationState>>(new BrowserSignInDouble());
         Auth = AddAuthorization();
         Auth.SetAuthorized(user.Name);
         Auth.SetRoles(roles);
@@ -43,6 +44,22 @@ public class ClientContext : BunitContext
     /// <summary>Loads the user's site accesses into the shared state, as the sign-in does.</summary>
     public async Task LoadSiteAccesses() =>
         Model.UserSiteAccesses = await Get<CALDAREN.Client.Interfaces.ISecurity>().GetUserSiteAccesses();
+
+    /// <summary>
+    /// The browser's sign-in script, which only a browser runs: signing in leaves for the sign-in
+    /// page (a redirect), every other step succeeds.
+    /// </summary>
+    private sealed class BrowserSignInDouble : IRemoteAuthenticationService<RemoteAuthenticationState>
+    {
+        private static Task<RemoteAuthenticationResult<RemoteAuthenticationState>> Success() =>
+            Task.FromResult(new RemoteAuthenticationResult<RemoteAuthenticationState> { Status = RemoteAuthenticationStatus.Success });
+
+        public Task<RemoteAuthenticationResult<RemoteAuthenticationState>> SignInAsync(RemoteAuthenticationContext<RemoteAuthenticationState> context) =>
+            Task.FromResult(new RemoteAuthenticationResult<RemoteAuthenticationState> { Status = RemoteAuthenticationStatus.Redirect });
+        public Task<RemoteAuthenticationResult<RemoteAuthenticationState>> CompleteSignInAsync(RemoteAuthenticationContext<RemoteAuthenticationState> context) => Success();
+        public Task<RemoteAuthenticationResult<RemoteAuthenticationState>> SignOutAsync(RemoteAuthenticationContext<RemoteAuthenticationState> context) => Success();
+        public Task<RemoteAuthenticationResult<RemoteAuthenticationState>> CompleteSignOutAsync(RemoteAuthenticationContext<RemoteAuthenticationState> context) => Success();
+    }
 
     private sealed class TokenProvider(string token) : IAccessTokenProvider
     {
