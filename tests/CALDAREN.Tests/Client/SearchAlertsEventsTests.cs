@@ -1,0 +1,116 @@
+using Bunit;
+using Blazored.Typeahead;
+using CALDAREN.Client.Components;
+using CALDAREN.Client.Interfaces;
+using CALDAREN.Client.Pages;
+using CALDAREN.Shared.Enums;
+using CALDAREN.Shared.Models;
+using CALDAREN.Tests.Support;
+using Sve.Blazor.InfiniteScroll.Components;
+using Xunit;
+
+namespace CALDAREN.Tests.Client;
+
+/// <summary>Jobs 16, 17 and 20: search, alerts and the mobile events page.</summary>
+public class SearchAlertsEventsTests : IDisposable
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+    private readonly StubServer _server = new();
+    public void Dispose() => _server.Dispose();
+
+    [Fact]
+    public async Task SearchBar_SuggestsIdeasByNameOrTicker_AndOpensThePickedOne()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Premium, "Asia", "Eu", "Usa");
+        await ctx.LoadSiteAccesses();
+        ctx.Model.SearchIdeasData = await ctx.Get<ISearch>().GetIdeas(CaldarenSite.Eu);
+        var cut = ctx.Render<SearchBar>();
+        var typeahead = cut.FindComponent<BlazoredTypeahead<IdeaSearchResult, IdeaSearchResult>>().Instance;
+
+        var byName = (await typeahead.SearchMethod("elbe")).ToList();
+        var elbe = Assert.Single(byName);
+        Assert.Equal(elbe, Assert.Single(await typeahead.SearchMethod(elbe.TickerCode.ToLower())));
+        await cut.InvokeAsync(() => typeahead.ValueChanged.InvokeAsync(elbe));
+
+        Assert.Equal($"http://localhost/Eu/idea/{elbe.IdeaType}/{elbe.Id}", ctx.Navigation.Uri);
+    }
+
+    [Fact]
+    public async Task SearchBar_SendsAnIdeaOfARegionWithoutAccessToNoAccess()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Standard, "Eu");
+        await ctx.LoadSiteAccesses();
+        var cut = ctx.Render<SearchBar>();
+        var typeahead = cut.FindComponent<BlazoredTypeahead<IdeaSearchResult, IdeaSearchResult>>().Instance;
+
+        await cut.InvokeAsync(() => typeahead.ValueChanged.InvokeAsync(new IdeaSearchResult { Id = Guid.NewGuid(), Site = CaldarenSite.Asia, IdeaType = IdeaType.MA }));
+
+        Assert.Equal("http://localhost/noaccess", ctx.Navigation.Uri);
+        Assert.Equal(CaldarenSite.Asia, ctx.Model.CaldarenSite);
+    }
+
+    [Fact]
+    public void SearchPage_ListsTheCommentariesThatContainTheTerm()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Premium, "Asia", "Eu", "Usa");
+        ctx.Navigation.NavigateTo("search?search=Elbe");
+
+        var cut = ctx.Render<Search>();
+
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindComponents<CommentaryCard>()), Wait);
+        var cards = cut.FindComponents<CommentaryCard>();
+        Assert.Contains($"{cards.Count} items found that contain \"Elbe\"", cut.Find("main h4").TextContent);
+        Assert.All(cards, c => Assert.Contains("elbe", (c.Instance.commentary.Title + c.Instance.commentary.Content + c.Instance.commentary.TickerFullName).ToLower()));
+    }
+
+    [Fact]
+    public async Task FuzzySearch_RefusesATermUnderThreeCharacters()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Premium);
+
+        var response = await ctx.Get<ISearch>().FuzzySearch("El", 1, 10);
+
+        Assert.Null(response.Results);
+    }
+
+    [Fact]
+    public void Alerts_ListsUnreadAlerts_MarksThemRead_AndUpdatesTheCount()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Standard, "Eu");
+        ctx.Model.UnreadAlertCount = 5;
+
+        var cut = ctx.Render<Alerts>();
+
+        cut.WaitForAssertion(() => Assert.Equal(5, cut.FindAll(".alerts__alert-card").Count), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(0, ctx.Model.UnreadAlertCount), Wait);
+    }
+
+    [Fact]
+    public void Alerts_EmptyState_ItsButtonShowsTheReadAlerts()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Standard, "Eu");
+        ctx.Get<IAlerts>().MarkAllAsReadAsync().GetAwaiter().GetResult();
+
+        var cut = ctx.Render<Alerts>();
+        cut.WaitForAssertion(() => Assert.Contains("No new alerts", cut.Markup), Wait);
+        cut.Find("main button").Click();
+
+        Assert.True(ctx.Model.ShowReadAlerts);
+        cut.WaitForAssertion(() => Assert.Equal(8, cut.FindAll(".alerts__alert-card").Count), Wait);
+    }
+
+    [Fact]
+    public async Task MobileEvents_ListsTheSitesEvents_AndAppendsTheNextPage()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Premium, "Asia", "Eu", "Usa");
+        ctx.Model.CaldarenSite = CaldarenSite.Usa;
+
+        var cut = ctx.Render<MobileEvents>();
+        cut.WaitForAssertion(() => Assert.Equal(20, cut.FindComponents<EventsMiniCard>().Count), Wait);
+        var scroll = cut.FindComponent<InfiniteScroll>();
+        await scroll.InvokeAsync(() => scroll.Instance.ObservableTargetReached.InvokeAsync(true));
+
+        cut.WaitForAssertion(() => Assert.Equal(39, cut.FindComponents<EventsMiniCard>().Count), Wait);
+        Assert.All(cut.FindComponents<EventsMiniCard>(), c => Assert.Equal(CaldarenSite.Usa, c.Instance.events.Site));
+    }
+}
