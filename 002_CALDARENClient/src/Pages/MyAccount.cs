@@ -198,8 +198,10 @@ namespace CALDAREN.Client.Pages
 		private async Task GetUserPreferences()
 		{
 			userPreferences = await _preferences.GetUserPreferences();
+			// A copy: the form edits userPreferences, and the submit compares its email with Model's.
 			if (userPreferences != null)
-				Model.UserPreferences = userPreferences;
+				Model.UserPreferences = new UserPreferences { DisplayDateFormat = userPreferences.DisplayDateFormat,
+					PhoneNumber = userPreferences.PhoneNumber, Email = userPreferences.Email, FullName = userPreferences.FullName };
 		}
 
 		private async Task HandleValidUserDetailsSubmit()

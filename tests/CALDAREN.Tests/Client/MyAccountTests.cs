@@ -53,6 +53,19 @@ public class MyAccountTests : IDisposable
     }
 
     [Fact]
+    public void AChangedEmail_SignsTheUserOut()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Premium);
+        var cut = Open(ctx);
+
+        cut.Find("#Email").Change("pat.new@caldaren.example");
+        cut.FindAll("form")[0].Submit();
+
+        cut.WaitForAssertion(() => Assert.Equal("http://localhost/authentication/logout", ctx.Navigation.Uri), Wait);
+        Assert.Equal("pat.new@caldaren.example", ctx.Get<IPreferences>().GetUserPreferences().GetAwaiter().GetResult().Email);
+    }
+
+    [Fact]
     public void AChangedPassword_IsConfirmed()
     {
         using var ctx = new ClientContext(_server, StubServer.Premium);
