@@ -281,7 +281,8 @@ public static class ApiEndpoints
 
     /// <summary>
     /// Checks the request the way the commentary site would and, if it holds, keeps a plain
-    /// document of the chosen commentaries (in the order asked) at /pdfs/&lt;id&gt;.
+    /// document of the chosen commentaries (in the order asked) at /pdfs/&lt;id&gt;. Premium ones the
+    /// user may not read keep their title with the premium notice, as the idea page shows them.
     /// </summary>
     private static CaldarenSiteGeneratePdfResponse GeneratePdf(CaldarenSiteGeneratePdfRequest req, StubUser me, StubStore data, string key, string origin)
     {
@@ -303,14 +304,13 @@ public static class ApiEndpoints
         {
             var c = int.TryParse(s, out var id) ? idea.Commentaries.FirstOrDefault(x => x.Id == id) : null;
             if (c == null) return Fail($"Commentary {s} does not belong to this idea.");
-            if (c.IsPremium && access.UserType != UserType.PREMIUM) return Fail($"Commentary {s} is premium content.");
             chosen.Add(c);
         }
         static string H(string s) => WebUtility.HtmlEncode(s ?? "");
         var html = new StringBuilder($"<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>{H(idea.IdeaName)} - commentaries</title></head><body>")
             .Append($"<h1>{H(idea.IdeaName)} ({H(idea.TickerCode)})</h1>");
         foreach (var c in chosen)
-            html.Append($"<article><h2>{H(c.Title)}</h2><p><small>{c.DateCreated:dd MMM yyyy} - {H(c.Author?.Name)}</small></p>{c.ContentLong ?? c.Content}</article>");
+            html.Append($"<article><h2>{H(c.Title)}</h2><p><small>{c.DateCreated:dd MMM yyyy} - {H(c.Author?.Name)}</small></p>{(c.IsPremium && access.UserType != UserType.PREMIUM ? "<p>This is premium content. Upgrade your access to read this commentary.</p>" : c.ContentLong ?? c.Content)}</article>");
         html.Append("</body></html>");
         var docId = Guid.NewGuid().ToString("N");
         data.Pdfs[docId] = (html.ToString(), expires);

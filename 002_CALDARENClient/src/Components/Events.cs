@@ -124,7 +124,8 @@ public class Events : ViewModelBase
             if (NoOfEvents > 0)
             {
                 // A positive NoOfEvents also means the page was opened for one event, so the view
-                // scrolls to EventGuid. The call is not awaited.
+                // scrolls to EventGuid, once the rows are rendered. The call is not awaited.
+                StateHasChanged();
                 _ = jsRuntime.InvokeVoidAsync("scrollPageToId", EventGuid);
             }
         }

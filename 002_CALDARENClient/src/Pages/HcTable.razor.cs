@@ -36,8 +36,9 @@ namespace CALDAREN.Client.Pages
         private List<HoldingCompany> holdingCompanies;
         protected override async Task OnInitializedAsync()
         {
-            // Data is chosen by Model.CaldarenSite. The route `site` string is only used to build
-            // row links.
+            // Data is chosen by Model.CaldarenSite, taken from the route's site (when the user has
+            // it) so the rows match the links built from it.
+            if (Enum.TryParse<CaldarenSite>(site, out var routeSite) && Model.UserHasSiteAccess(routeSite)) Model.CaldarenSite = routeSite;
             await GetTableData(Model.CaldarenSite);
         }
 

@@ -251,6 +251,18 @@ namespace CALDAREN.Client.Pages
         }
 
         /// <summary>
+        /// Moving to another idea hands the new route to this page before OnLocationChanged runs:
+        /// the old idea is dropped so no section starts for the new route with it.
+        /// </summary>
+        protected override void OnParametersSet()
+        {
+            if (idea != null && !string.Equals(idea.IdeaGuid.ToString(), ideaGuid, StringComparison.OrdinalIgnoreCase))
+            {
+                idea = null;
+            }
+        }
+
+        /// <summary>
         /// Saves the favourite state for the current site and idea. idea.Favourite itself is not
         /// changed here.
         /// </summary>
@@ -285,6 +297,8 @@ namespace CALDAREN.Client.Pages
                 // Clearing and rendering first removes child components bound to the old idea
                 // before the new one is fetched.
                 idea = null;
+                // The new idea's sections add their own nav buttons again.
+                Model.IdeaNavBtns = new List<IdeaNavBtns>();
                 StateHasChanged();
                 // Fetches from Model.CaldarenSite as set during initialisation, not from the new URL's
                 // site segment.

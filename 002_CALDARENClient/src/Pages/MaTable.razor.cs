@@ -9,6 +9,7 @@ using CALDAREN.Client.State;
 using CALDAREN.Shared.Enums;
 using CALDAREN.Shared.Models;
 using System.Linq;
+using System.ComponentModel;
 
 namespace CALDAREN.Client.Pages
 {
@@ -35,6 +36,30 @@ namespace CALDAREN.Client.Pages
         private bool IsSortedAscending;
         private string CurrentSortColumn;
 
+        protected override void OnInitialized()
+        {
+            // The switch and the bottom nav both flip the archived flag while this page stays open.
+            Model.PropertyChanged += OnModelChanged;
+        }
+
+        private void OnModelChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(Model.ShowMAArchived))
+            {
+                CurrentSortColumn = null;
+                InvokeAsync(OnStateChange);
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Model.PropertyChanged -= OnModelChanged;
+            }
+            base.Dispose(disposing);
+        }
+
         protected override async Task OnInitializedAsync()
         {
 
@@ -46,6 +71,7 @@ namespace CALDAREN.Client.Pages
                 navManager.NavigateTo("noaccess", false);
                 return;
             }
+            Model.CaldarenSite = mySite;
 
             await GetTableData(Model.CaldarenSite, Model.ShowMAArchived);
 
@@ -53,7 +79,7 @@ namespace CALDAREN.Client.Pages
 
 
         /// <summary>
-        /// async void so it can be called from ToggleShowMAArchived without awaiting; exceptions
+        /// async void so it can be called from OnModelChanged without awaiting; exceptions
         /// here escape the caller, though GetTableData catches its own.
         /// </summary>
         private async void OnStateChange()
@@ -204,8 +230,8 @@ namespace CALDAREN.Client.Pages
             // Clearing the sort column makes the next header click sort ascending on the newly
             // loaded rows.
             CurrentSortColumn = null;
+            // The change of the flag reloads the rows (OnModelChanged).
             Model.ShowMAArchived = value;
-            OnStateChange();
         }
     }
 

@@ -33,9 +33,12 @@ public class MyAccountTests : IDisposable
         cut.Find("#ConfirmPassword").Change("Other1!");
         cut.FindAll("form")[1].Submit();
 
-        var messages = cut.FindAll(".validation-errors li").Select(li => li.TextContent).ToList();
-        Assert.Contains(messages, m => m.Contains("FullName"));
-        Assert.Contains(messages, m => m.Contains("ConfirmPassword") && m.Contains("Password"));
+        cut.WaitForAssertion(() =>
+        {
+            var messages = cut.FindAll(".validation-errors li").Select(li => li.TextContent).ToList();
+            Assert.Contains(messages, m => m.Contains("FullName"));
+            Assert.Contains(messages, m => m.Contains("ConfirmPassword") && m.Contains("Password"));
+        }, Wait);
         Assert.Equal("Pat Premium", ctx.Get<IPreferences>().GetUserPreferences().GetAwaiter().GetResult().FullName);
     }
 
