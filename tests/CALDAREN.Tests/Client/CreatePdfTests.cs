@@ -3,6 +3,7 @@ using CALDAREN.Client.Components;
 using CALDAREN.Client.Interfaces;
 using CALDAREN.Shared.Enums;
 using CALDAREN.Tests.Support;
+using Microsoft.AspNetCore.Components;
 using Xunit;
 
 namespace CALDAREN.Tests.Client;
@@ -21,14 +22,14 @@ public class CreatePdfTests : IClassFixture<StubServer>
         await ctx.LoadSiteAccesses();
         var commentaries = (await ctx.Get<ICommentary>().GetCommentariesForIdeaPaged(CaldarenSite.Eu, ElbeRetail, 1, 10)).Results.ToList();
         var cut = ctx.Render<CreatePdf>(p => p.Add(c => c.Commentaries, commentaries).Add(c => c.IdeaGuid, ElbeRetail).Add(c => c.Site, "Eu"));
-        cut.Find("button.create-pdf").Click();
+        await cut.Find("button.create-pdf").ClickAsync(new());
 
-        cut.Find("button.create-pdf__modal__apply-btn").Click();
+        await cut.Find("button.create-pdf__modal__apply-btn").ClickAsync(new());
         Assert.Empty(cut.FindAll("a.create-pdf__modal__apply-btn"));
 
-        cut.Find($"input[id='{commentaries[2].CommentaryGuid}']").Change(true);
-        cut.Find($"input[id='{commentaries[0].CommentaryGuid}']").Change(true);
-        cut.Find("button.create-pdf__modal__apply-btn").Click();
+        await cut.Find($"input[id='{commentaries[2].CommentaryGuid}']").ChangeAsync(new ChangeEventArgs { Value = true });
+        await cut.Find($"input[id='{commentaries[0].CommentaryGuid}']").ChangeAsync(new ChangeEventArgs { Value = true });
+        await cut.Find("button.create-pdf__modal__apply-btn").ClickAsync(new());
 
         var link = cut.WaitForElement("a.create-pdf__modal__apply-btn", TimeSpan.FromSeconds(15)).GetAttribute("href");
         var document = await _server.Factory.CreateClient().GetStringAsync(link);

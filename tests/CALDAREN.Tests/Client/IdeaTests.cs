@@ -4,6 +4,7 @@ using CALDAREN.Client.Interfaces;
 using CALDAREN.Client.Pages;
 using CALDAREN.Shared.Enums;
 using CALDAREN.Tests.Support;
+using Microsoft.AspNetCore.Components;
 using Xunit;
 
 namespace CALDAREN.Tests.Client;
@@ -49,7 +50,7 @@ public class IdeaTests : IDisposable
         Assert.Contains(IdeaNavBtns.Events, ctx.Model.IdeaNavBtns);
         Assert.NotEmpty(cut.FindComponents<Disclaimer>());
 
-        cut.FindComponent<IdeaCommentaries>().FindComponent<LoadMoreBtn>().Find("button").Click();
+        await cut.FindComponent<IdeaCommentaries>().FindComponent<LoadMoreBtn>().Find("button").ClickAsync(new());
         cut.WaitForAssertion(() => Assert.Equal(11, cut.FindAll(".idea-commentaries__item").Count), Wait);
     }
 
@@ -76,13 +77,13 @@ public class IdeaTests : IDisposable
         var cut = OpenIdea(ctx, "Eu", ElbeRetail);
         cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindComponents<FavoriteBtn>()), Wait);
 
-        cut.FindAll("input#favourite-checkbox")[0].Change(false);
+        await cut.FindAll("input#favourite-checkbox")[0].ChangeAsync(new ChangeEventArgs { Value = false });
         Assert.Equal(0, await FavouriteCount(ctx, expected: 0));
         var empty = ctx.Render<Favourites>();
         empty.WaitForAssertion(() => Assert.Contains("favourite", empty.Find("main").TextContent.ToLower()), Wait);
         Assert.Empty(empty.FindComponents<CommentaryCard>());
 
-        cut.FindAll("input#favourite-checkbox")[0].Change(true);
+        await cut.FindAll("input#favourite-checkbox")[0].ChangeAsync(new ChangeEventArgs { Value = true });
         Assert.Equal(1, await FavouriteCount(ctx, expected: 1));
         var list = ctx.Render<Favourites>();
         list.WaitForAssertion(() => Assert.NotEmpty(list.FindComponents<CommentaryCard>()), Wait);

@@ -2,6 +2,7 @@ using Bunit;
 using CALDAREN.Client.Interfaces;
 using CALDAREN.Client.Pages;
 using CALDAREN.Tests.Support;
+using Microsoft.AspNetCore.Components;
 using Xunit;
 
 namespace CALDAREN.Tests.Client;
@@ -21,17 +22,17 @@ public class MyAccountTests : IDisposable
     }
 
     [Fact]
-    public void Details_AreShown_AndAnEmptyNameOrPasswordsThatDifferAreRefusedInTheForm()
+    public async Task Details_AreShown_AndAnEmptyNameOrPasswordsThatDifferAreRefusedInTheForm()
     {
         using var ctx = new ClientContext(_server, StubServer.Premium);
         var cut = Open(ctx);
         Assert.Equal("pat.premium@caldaren.example", cut.Find("#Email").GetAttribute("value"));
 
-        cut.Find("#Name").Change("");
-        cut.FindAll("form")[0].Submit();
-        cut.Find("#Password").Change("NewPass1!");
-        cut.Find("#ConfirmPassword").Change("Other1!");
-        cut.FindAll("form")[1].Submit();
+        await cut.Find("#Name").ChangeAsync(new ChangeEventArgs { Value = "" });
+        await cut.FindAll("form")[0].SubmitAsync();
+        await cut.Find("#Password").ChangeAsync(new ChangeEventArgs { Value = "NewPass1!" });
+        await cut.Find("#ConfirmPassword").ChangeAsync(new ChangeEventArgs { Value = "Other1!" });
+        await cut.FindAll("form")[1].SubmitAsync();
 
         cut.WaitForAssertion(() =>
         {
@@ -43,40 +44,40 @@ public class MyAccountTests : IDisposable
     }
 
     [Fact]
-    public void ServerErrors_AreShownUnderTheForm()
+    public async Task ServerErrors_AreShownUnderTheForm()
     {
         using var ctx = new ClientContext(_server, StubServer.Premium);
         var cut = Open(ctx);
 
-        cut.Find("#Email").Change("sam.standard@caldaren.example");
-        cut.FindAll("form")[0].Submit();
+        await cut.Find("#Email").ChangeAsync(new ChangeEventArgs { Value = "sam.standard@caldaren.example" });
+        await cut.FindAll("form")[0].SubmitAsync();
 
         cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(".validation-errors li"), li => li.TextContent.Contains("mail")), Wait);
         Assert.EndsWith("/", ctx.Navigation.Uri);
     }
 
     [Fact]
-    public void AChangedEmail_SignsTheUserOut()
+    public async Task AChangedEmail_SignsTheUserOut()
     {
         using var ctx = new ClientContext(_server, StubServer.Premium);
         var cut = Open(ctx);
 
-        cut.Find("#Email").Change("pat.new@caldaren.example");
-        cut.FindAll("form")[0].Submit();
+        await cut.Find("#Email").ChangeAsync(new ChangeEventArgs { Value = "pat.new@caldaren.example" });
+        await cut.FindAll("form")[0].SubmitAsync();
 
         cut.WaitForAssertion(() => Assert.Equal("http://localhost/authentication/logout", ctx.Navigation.Uri), Wait);
         Assert.Equal("pat.new@caldaren.example", ctx.Get<IPreferences>().GetUserPreferences().GetAwaiter().GetResult().Email);
     }
 
     [Fact]
-    public void AChangedPassword_IsConfirmed()
+    public async Task AChangedPassword_IsConfirmed()
     {
         using var ctx = new ClientContext(_server, StubServer.Premium);
         var cut = Open(ctx);
 
-        cut.Find("#Password").Change("NewPass1!");
-        cut.Find("#ConfirmPassword").Change("NewPass1!");
-        cut.FindAll("form")[1].Submit();
+        await cut.Find("#Password").ChangeAsync(new ChangeEventArgs { Value = "NewPass1!" });
+        await cut.Find("#ConfirmPassword").ChangeAsync(new ChangeEventArgs { Value = "NewPass1!" });
+        await cut.FindAll("form")[1].SubmitAsync();
 
         cut.WaitForAssertion(() => Assert.Contains("Password updated", cut.Markup), Wait);
         Assert.NotNull(_server.SignIn(("premium", "NewPass1!")).GetAwaiter().GetResult());

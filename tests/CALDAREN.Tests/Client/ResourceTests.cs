@@ -5,6 +5,7 @@ using CALDAREN.ServerStub;
 using CALDAREN.Shared.Enums;
 using CALDAREN.Shared.Models;
 using CALDAREN.Tests.Support;
+using Microsoft.AspNetCore.Components;
 using Xunit;
 
 namespace CALDAREN.Tests.Client;
@@ -40,7 +41,7 @@ public class ResourceTests : IClassFixture<StubServer>
 
         var file = resources.First(r => string.IsNullOrEmpty(r.Link));
         var fileBtn = ctx.Render<DownloadBtn>(p => p.Add(b => b.IdeaResource, file));
-        fileBtn.Find("a").Click();
+        await fileBtn.Find("a").ClickAsync(new());
 
         var url = new Uri(fileBtn.Find("a").GetAttribute("href")!);
         Assert.Equal("/resources/fileviewerapi", url.AbsolutePath);
@@ -59,7 +60,7 @@ public class ResourceTests : IClassFixture<StubServer>
         Assert.True(locked.IsLocked);
 
         var cut = ctx.Render<DownloadBtn>(p => p.Add(b => b.IdeaResource, locked));
-        cut.Find("a").Click();
+        await cut.Find("a").ClickAsync(new());
 
         Assert.Null(cut.Find("a").GetAttribute("href"));
         Assert.Equal("PremiumLockedModal", ctx.JSInterop.VerifyInvoke("bootstrapInteropt.showModal").Arguments[0]);

@@ -86,14 +86,15 @@ public class SearchAlertsEventsTests : IDisposable
     }
 
     [Fact]
-    public void Alerts_EmptyState_ItsButtonShowsTheReadAlerts()
+    public async Task Alerts_EmptyState_ItsButtonShowsTheReadAlerts()
     {
         using var ctx = new ClientContext(_server, StubServer.Standard, "Eu");
-        ctx.Get<IAlerts>().MarkAllAsReadAsync().GetAwaiter().GetResult();
+        await ctx.Get<IAlerts>().MarkAllAsReadAsync();
 
         var cut = ctx.Render<Alerts>();
         cut.WaitForAssertion(() => Assert.Contains("No new alerts", cut.Markup), Wait);
-        cut.Find("main button").Click();
+        // The page goes on loading after the empty state shows, so the click is awaited.
+        await cut.Find("main button").ClickAsync(new());
 
         Assert.True(ctx.Model.ShowReadAlerts);
         cut.WaitForAssertion(() => Assert.Equal(8, cut.FindAll(".alerts__alert-card").Count), Wait);

@@ -29,8 +29,8 @@ public class TablesTests : IClassFixture<StubServer>
     private static List<Guid> Rows<T>(IRenderedComponent<T> cut, string rowClass) where T : IComponent =>
         cut.FindAll($"tr.{rowClass}").Select(tr => Guid.Parse(tr.QuerySelector("a")!.GetAttribute("href")!.Split('/').Last())).ToList();
 
-    private static void ClickHeader<T>(IRenderedComponent<T> cut, string text) where T : IComponent =>
-        cut.FindAll("th").First(th => th.TextContent.Contains(text)).Click();
+    private static Task ClickHeader<T>(IRenderedComponent<T> cut, string text) where T : IComponent =>
+        cut.FindAll("th").First(th => th.TextContent.Contains(text)).ClickAsync(new());
 
     [Fact]
     public async Task MaTable_ShowsRows_SortsByAColumnAndAgainFlips_ShowsArchived_AndFilters()
@@ -41,9 +41,9 @@ public class TablesTests : IClassFixture<StubServer>
         var cut = ctx.Render<MaTable>(p => p.Add(t => t.site, "Eu"));
         cut.WaitForAssertion(() => Assert.Equal(current.Count, Rows(cut, "ma-table__line-item").Count), Wait);
 
-        ClickHeader(cut, "Spread");
+        await ClickHeader(cut, "Spread");
         Assert.Equal(current.OrderBy(m => m.GrossSpread).Select(m => m.Guid), Rows(cut, "ma-table__line-item"));
-        ClickHeader(cut, "Spread");
+        await ClickHeader(cut, "Spread");
         Assert.Equal(current.OrderByDescending(m => m.GrossSpread).Select(m => m.Guid), Rows(cut, "ma-table__line-item"));
 
         await cut.InvokeAsync(() => cut.FindComponent<ToggleSwitch>().Instance.OnChangeCallback.InvokeAsync(true));
@@ -64,7 +64,7 @@ public class TablesTests : IClassFixture<StubServer>
         var cut = ctx.Render<HcTable>(p => p.Add(t => t.site, "Eu"));
         cut.WaitForAssertion(() => Assert.Equal(rows!.Count, Rows(cut, "hc-table__line-item").Count), Wait);
 
-        ClickHeader(cut, "Discount");
+        await ClickHeader(cut, "Discount");
         Assert.Equal(rows!.OrderBy(h => h.DiscountToNav).Select(h => h.Guid), Rows(cut, "hc-table__line-item"));
     }
 
