@@ -259,8 +259,8 @@ namespace CALDAREN.Client.Pages
 
         /// <summary>
         /// Locked resources open the premium modal instead of setting a URL. A download URL is
-        /// generated only when the resource has no Link. The last argument, 10, is passed through
-        /// as given.
+        /// generated when the resource has no Link; otherwise the Link itself is opened. The last
+        /// argument, 10, is passed through as given.
         /// </summary>
         private void GenerateUrl(IdeaResource item)
         {
@@ -273,6 +273,10 @@ namespace CALDAREN.Client.Pages
                 if (string.IsNullOrEmpty(item.Link))
                 {
                     _downloadUrl = _security.GenerateSecureFileUrl(item.Site, item.IdeaResourceGuid.ToString(), 10);
+                }
+                else
+                {
+                    _downloadUrl = item.Link;
                 }
             }
         }

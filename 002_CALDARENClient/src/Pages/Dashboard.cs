@@ -533,6 +533,11 @@ namespace CALDAREN.Client.Pages
 			nextPageNumber = 1;
 			GetCommentaryData();
 		}
+		else
+		{
+			// A kept list goes on from the page after the last one it holds.
+			nextPageNumber = StoredDashboardSiteData.CurrentPage + 1;
+		}
 	}
 
 	void IDisposable.Dispose()

@@ -64,6 +64,24 @@ public class DashboardTests : IDisposable
     }
 
     [Fact]
+    public async Task Dashboard_OnAKeptList_TheNextScrollAsksThePageAfterTheKeptOnes()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Premium, AllRegions);
+        var first = ctx.Render<DashboardEu>();
+        WaitUntilLoaded(ctx, first);
+        await ScrollToEnd(first.FindComponents<InfiniteScroll>().Single(s => s.Instance.ObserverTargetId == "observerTarget"));
+        first.WaitForAssertion(() => Assert.Equal(2, ctx.Model.StoredDashboardData.Eu.CurrentPage), Wait);
+        await ctx.DisposeComponentsAsync();
+
+        var again = ctx.Render<DashboardEu>();
+        again.WaitForAssertion(() => Assert.Equal(19, again.FindAll(".dashboard__main-content .commentary-card").Count), Wait);
+        await ScrollToEnd(again.FindComponents<InfiniteScroll>().Single(s => s.Instance.ObserverTargetId == "observerTarget"));
+
+        again.WaitForAssertion(() => Assert.Equal(29, again.FindAll(".dashboard__main-content .commentary-card").Count), Wait);
+        Assert.Equal(3, ctx.Model.StoredDashboardData.Eu.CurrentPage);
+    }
+
+    [Fact]
     public void Dashboard_OfARegionWithoutAccess_GoesToNoAccess()
     {
         using var ctx = new ClientContext(_server, StubServer.Standard, "Eu");

@@ -86,6 +86,18 @@ public class SearchAlertsEventsTests : IDisposable
     }
 
     [Fact]
+    public async Task Alerts_ALinkAlertsCard_OpensItsLink()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Premium, "Asia", "Eu", "Usa");
+        var cut = ctx.Render<Alerts>();
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(".alerts__alert-card a"), a => a.TextContent.Contains("Miro: Initiation")), Wait);
+
+        await cut.FindAll(".alerts__alert-card a").Single(a => a.TextContent.Contains("Miro: Initiation")).ClickAsync(new());
+
+        Assert.Equal("https://filings.example/asia/62", cut.FindAll(".alerts__alert-card a").Single(a => a.TextContent.Contains("Miro: Initiation")).GetAttribute("href"));
+    }
+
+    [Fact]
     public async Task Alerts_EmptyState_ItsButtonShowsTheReadAlerts()
     {
         using var ctx = new ClientContext(_server, StubServer.Standard, "Eu");
