@@ -81,7 +81,7 @@ namespace CALDAREN.Shared.Data
             {
                 // Fallback connection, used only by the parameterless constructor or when the
                 // supplied options name no provider.
-                optionsBuilder.UseSqlServer("Server=db.example;Database=caldaren_eu;User ID=app_user;Password=<password>;TrustServerCertificate=True;");
+                optionsBuilder.UseSqlServer("Server=db.example;Database=caldaren_eu;User ID=app_user;Password=<password>;TrustServerCertificate=False;");
             }
         }
 

@@ -66,6 +66,7 @@ namespace CALDAREN.Client.Components
             }
             catch (Exception e)
             {
+                pageCount--;
                 ErrorComponent.ShowError(e.Message, e.StackTrace);
             }
             IsCompanyFilingsLoading = false;

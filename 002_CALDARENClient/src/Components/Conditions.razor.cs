@@ -62,6 +62,7 @@ namespace CALDAREN.Client.Components
             }
             catch (Exception e)
             {
+                pageCount--;
                 ErrorComponent.ShowError(e.Message, e.StackTrace);
             }
             IsConditionsLoading = false;

@@ -23,6 +23,8 @@ public class CreatePdf : ComponentBase
     public string IdeaGuid { get; set; }
     [Parameter]
     public string Site { get; set; }
+    [CascadingParameter(Name = "ErrorComponent")]
+    protected IErrorComponent ErrorComponent { get; set; }
 
     /// <summary>
     /// Ids of the commentary items currently ticked. The select handlers add only missing ids and
@@ -231,13 +233,19 @@ public class CreatePdf : ComponentBase
             _isSuccess = false;
        
             // Site must be the exact name of a CaldarenSite member; Enum.Parse throws otherwise,
-            // and a null Site throws on ToString.
-            var response = await _security.GenerateCommentaryPdfUrlResponse((CaldarenSite)Enum.Parse(typeof(CaldarenSite), Site.ToString()), IdeaGuid, _commentaryIds);
+            // and a null Site throws on ToString. A failure is shown and, like an unsuccessful
+            // response, leaves the Generate button, so the user can try again.
+            try
+            {
+                var response = await _security.GenerateCommentaryPdfUrlResponse((CaldarenSite)Enum.Parse(typeof(CaldarenSite), Site.ToString()), IdeaGuid, _commentaryIds);
+                _isSuccess = response.success;
+                _pdfDownloadUrl = response.url;
+            }
+            catch (Exception e)
+            {
+                ErrorComponent.ShowError(e.Message, e.StackTrace);
+            }
             _isBusy = false;
-            // On an unsuccessful response the footer returns to the Generate button, so the user
-            // can try again.
-            _isSuccess = response.success;
-            _pdfDownloadUrl = response.url;
         }
     }
 }

@@ -40,8 +40,8 @@ public class DownloadBtn : ComponentBase
     {
         builder.OpenElement(0, "a");
         builder.AddAttribute(1, "class", "download-btn");
-        // For file resources url is empty on first render. It is filled on click by GenerateUrl
-        // and is used only after the component re-renders.
+        // For unlocked file resources url is generated in OnInitializedAsync, and again on each
+        // click, so a later click has a fresh expiry.
         builder.AddAttribute(2, "href", url);
         builder.AddAttribute(3, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => { GenerateUrl(IdeaResource); }));
         builder.AddAttribute(4, "target", "_blank");
@@ -73,6 +73,8 @@ public class DownloadBtn : ComponentBase
             linkName = Path.GetExtension(IdeaResource.FileUrl).Replace(".", "");
         else
             linkName = "Pdf";
+        if (string.IsNullOrEmpty(IdeaResource.Link) && !IdeaResource.IsLocked)
+            GenerateUrl(IdeaResource);
     }
     private void GenerateUrl(IdeaResource item)
     {

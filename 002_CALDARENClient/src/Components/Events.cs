@@ -143,8 +143,8 @@ public class Events : ViewModelBase
     /// </summary>
     private async void LoadMore()
     {
-        // The page number advances before the request and is not rolled back on failure, so a
-        // failed page is skipped on the next click.
+        // The page number advances before the request and is rolled back on failure, so the next
+        // click asks for the failed page again.
         pageCount += 1;
         IsEventsLoading = true;
         try
@@ -154,6 +154,7 @@ public class Events : ViewModelBase
         }
         catch (Exception ex)
         {
+            pageCount -= 1;
             ErrorComponent.ShowError(ex.Message, ex.StackTrace);
         }
         IsEventsLoading = false;

@@ -23,8 +23,8 @@ namespace CALDAREN.Client.Components
         private List<IdeaType> _filters = null!;
 
         /// <summary>
-        /// Marks that Clear was pressed since the last Apply, so Apply falls back to showing every
-        /// type.
+        /// Marks that Clear was pressed since the last Apply and no type was ticked after it, so
+        /// Apply falls back to showing every type.
         /// </summary>
         private bool isFiltersCleared = false;
 
@@ -174,6 +174,7 @@ namespace CALDAREN.Client.Components
                 {
                     _filters.Add(value);
                 }
+                isFiltersCleared = false;
             }
             else
             {

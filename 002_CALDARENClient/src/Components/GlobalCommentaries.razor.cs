@@ -417,7 +417,7 @@ namespace CALDAREN.Client.Components
             // currentSite must be set before these helpers run, since both branch on it.
             await GetEventsPageData();
             await GetResearchPageData();
-            GetGlobalCommentariesData();
+            await GetGlobalCommentariesData();
         }
 
         private async Task GetGlobalCommentariesData()
@@ -428,7 +428,7 @@ namespace CALDAREN.Client.Components
                 Model.GlobalLastUpdated == DateTime.MinValue ||
                 Model.GlobalLastUpdated < DateTime.Now.AddMinutes(-10))
             {
-                GetGlobalData();
+                await GetGlobalData();
             }
             else
             {

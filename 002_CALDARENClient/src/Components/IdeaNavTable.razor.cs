@@ -58,8 +58,9 @@ namespace CALDAREN.Client.Components
                     _ideaNavBtns.Add(IdeaNavBtns.NavTable);
                 }
             }
-            catch
+            catch (Exception e)
             {
+                ErrorComponent.ShowError(e.Message, e.StackTrace);
             }
         }
 

@@ -122,8 +122,8 @@ namespace CALDAREN.Client.Components
         /// </summary>
         private async void LoadMore()
         {
-            // The counter goes up before the request and is not wound back on failure, so after an
-            // error the next click asks for the page after the failed one.
+            // The counter goes up before the request and is wound back on failure, so after an
+            // error the next click asks for the failed page again.
             pageCount = pageCount + 1;
             IsNotesLoading = true;
             try
@@ -137,6 +137,7 @@ namespace CALDAREN.Client.Components
             }
             catch (Exception e)
             {
+          pageCount = pageCount - 1;
           ErrorComponent.ShowError(e.Message, e.StackTrace);
             }
             IsNotesLoading = false;

@@ -120,8 +120,8 @@ namespace CALDAREN.Client.Components
         /// </summary>
         private async void LoadMore()
         {
-            // Incremented before the request and never rolled back, so a failed page is skipped on
-            // the next click.
+            // Incremented before the request and rolled back on failure, so the next click asks
+            // for the failed page again.
             pageCount = pageCount + 1;
             IsResearchLoading = true;
             try
@@ -135,6 +135,7 @@ namespace CALDAREN.Client.Components
             }
             catch (Exception e)
             {
+                pageCount = pageCount - 1;
                 ErrorComponent.ShowError(e.Message, e.StackTrace);
             }
             IsResearchLoading = false;

@@ -199,8 +199,8 @@ namespace CALDAREN.Client.Components
 
         private void SearchCommentaries()
         {
-            // The query is added to the URL as it is, without encoding.
-            string url = "/search?search=" + queryString;
+            // The query is encoded, so characters such as &, # or + reach the search as typed.
+            string url = "/search?search=" + Uri.EscapeDataString(queryString ?? "");
             // Searches of fewer than three characters, or when no text has been searched yet, are
             // ignored and the modal stays open.
             if (queryString != null && queryString.Length > 2)

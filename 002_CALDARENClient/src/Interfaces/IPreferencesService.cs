@@ -17,9 +17,10 @@ namespace CALDAREN.Client.Interfaces
 
         public async Task<UserPreferences> GetUserPreferences()
         {
-            // GetAsync does not throw on an error status, so the body is deserialized whatever the
-            // response was.
+            // GetAsync does not throw on an error status, so the status is checked before the body
+            // is read as preferences.
             var response = await _http.GetAsync("api/preferences/getUserPreferences");
+            response.EnsureSuccessStatusCode();
             var result = await response.Content.ReadFromJsonAsync<UserPreferences>();
 
             return result;
@@ -43,9 +44,9 @@ namespace CALDAREN.Client.Interfaces
 
         public async Task UpdateDateFormat(string displayDateFormat)
         {
-            // The call sends no body and the response is never read, so it completes the same way
-            // whether the update succeeded or not.
+            // The call sends no body; a refused update throws on its status.
             var response = await _http.PutAsync("api/preferences/updateDateFormat?displayDateFormat=" + displayDateFormat, null);          
+            response.EnsureSuccessStatusCode();
         }
     }
 }

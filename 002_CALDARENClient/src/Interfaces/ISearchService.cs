@@ -30,6 +30,7 @@ namespace CALDAREN.Client.Interfaces
             };
 
             var response = await _http.PostAsJsonAsync("api/search/fuzzysearch", postModel);
+            response.EnsureSuccessStatusCode();
             var result = await response.Content.ReadFromJsonAsync<PagedResult<Commentary>>();
 
             return result;

@@ -176,15 +176,15 @@ namespace CALDAREN.Client.Interfaces
             // that the replacements build on. A null input throws here.
             string inputCopy = input.ToString();
 
-            // Group 1 captures either a double-quoted value or an unquoted run up to whitespace. A
-            // single-quoted value falls into the unquoted branch with its quotes attached.
-            Regex regex = new Regex("href\\s*=\\s*(?:\"(?<1>[^\"]*)\"|(?<1>\\S+))", RegexOptions.IgnoreCase);  //anchor tags
+            // Group 1 captures a double-quoted value, a single-quoted value or an unquoted run up to
+            // whitespace, without its quotes.
+            Regex regex = new Regex("href\\s*=\\s*(?:\"(?<1>[^\"]*)\"|'(?<1>[^']*)'|(?<1>\\S+))", RegexOptions.IgnoreCase);  //anchor tags
 
             MatchCollection matches = regex.Matches(input);
             foreach (Match m in matches)
             {
-                // For href="X" this leaves X.
-                var url = m.Value.Replace("href=\"", "").Replace("\"", "");
+                // For href="X", href='X' or HREF = "X" this leaves X.
+                var url = m.Groups[1].Value;
 
                 // A match always starts with href, so the marker can never sit at index 0.
                 // Generated links contain fileviewerapi? rather than fileviewer/, so they are not

@@ -143,9 +143,10 @@ namespace CALDAREN.Client.Pages
                     else if (alert.Type == AlertType.Research)
                     {
                         builder.OpenElement(52, "a");
-                        // The href is the URL produced by the most recent GenerateUrl call. It
-                        // starts out null and is shared by every resource card.
-                        builder.AddAttribute(53, "href", _downloadUrl);
+                        // Each unlocked card gets its URL as it is drawn, so the first click opens
+                        // it; a locked card has no href and its click opens the premium notice.
+                        if (!alert.Resource.IsLocked) GenerateUrl(alert.Resource);
+                        builder.AddAttribute(53, "href", alert.Resource.IsLocked ? null : _downloadUrl);
                         builder.AddAttribute(54, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => GenerateUrl(alert.Resource)));
                         builder.AddAttribute(55, "target", "_blank");
                         builder.AddAttribute(56, "rel", "noopener noreferrer");
@@ -242,7 +243,7 @@ namespace CALDAREN.Client.Pages
                     _alertsPaged = await _alertsService.GetAlertsPaged(pageCount, ITEMS_PER_PAGE, Model.ShowReadAlerts);
                     _alerts.AddRange(_alertsPaged.Results.ToList());
                 }
-                catch (Exception e) { ErrorComponent.ShowError(e.Message, e.StackTrace); }
+                catch (Exception e) { pageCount--; ErrorComponent.ShowError(e.Message, e.StackTrace); }
             }
         }
 

@@ -41,6 +41,7 @@ namespace CALDAREN.Client.Pages
 	// Nothing is drawn until the user's access to Site and the device are confirmed, so a region
 	// without access, or a replaced device, asks the server for nothing more.
 	private bool hasSiteAccess;
+	private bool isDisposed;
 
 	private PagedResult<Commentary> _commentariesPaged;
 	private List<CALDAREN.Shared.Models.Idea> _mostRead;
@@ -176,7 +177,10 @@ namespace CALDAREN.Client.Pages
 						content.CloseComponent();
 						content.CloseElement();
 					}
-					content.AddMarkupContent(35, "<div class=\"col-12 m-0 p-0 text-center align-self-center\">" + LoadingImageMarkup + "</div>");
+					if (nextPageNumber <= StoredDashboardSiteData.TotalPages)
+					{
+						content.AddMarkupContent(35, "<div class=\"col-12 m-0 p-0 text-center align-self-center\">" + LoadingImageMarkup + "</div>");
+					}
 					content.AddMarkupContent(36, "<div id=\"observerTarget\"></div>");
 				}));
 				builder.CloseComponent();
@@ -209,7 +213,7 @@ namespace CALDAREN.Client.Pages
 					content.CloseComponent();
 					content.CloseElement();
 				}
-				if (nextPageNumber < StoredDashboardSiteData.TotalPages)
+				if (nextPageNumber <= StoredDashboardSiteData.TotalPages)
 				{
 					content.AddMarkupContent(48, "<div class=\"col-6 col-xl-4 m-0 p-0 text-center align-self-center\">" + LoadingImageMarkup + "</div>");
 				}
@@ -285,7 +289,11 @@ namespace CALDAREN.Client.Pages
 		GetMostReadData();
 		GetSearchData();
 
-	    Model.PropertyChanged += Model_PropertyChanged;
+	    // A page left while the loads above ran is already disposed and must not be held by Model.
+	    if (!isDisposed)
+	    {
+		    Model.PropertyChanged += Model_PropertyChanged;
+	    }
 	}
 
     private void DisplayStoredDashboardData()
@@ -484,11 +492,15 @@ namespace CALDAREN.Client.Pages
 		}
 		catch (Exception e)
 		{
+			// A failed page is not asked for again until the next scroll.
 			this.ErrorComponent.ShowError(e.Message, e.StackTrace);
+			isGetCommentariesLoading = false;
+			return;
 		}
 
-		AddFilteredDataToDisplay();
+		// Cleared before the refill, so a follow-up page it starts keeps the flag set until done.
 		isGetCommentariesLoading = false;
+		AddFilteredDataToDisplay();
 	}
 
 	private async Task GetMostReadData()
@@ -544,6 +556,7 @@ namespace CALDAREN.Client.Pages
 	{
 		// Model outlives this component, so the handler must be removed; removing a handler that
 		// was never added has no effect.
+		isDisposed = true;
 		Model.PropertyChanged -= Model_PropertyChanged;
 	}
     }

@@ -176,8 +176,8 @@ namespace CALDAREN.Client.Pages
 
         protected async Task LoadMoreCommentaries()
         {
-            // The page counter is advanced before the request, so a failed request still moves on
-            // to the next page number.
+            // The page counter is advanced before the request and wound back if it fails, so the
+            // next scroll asks for the same page again.
             pageCount++;
 
             try
@@ -189,6 +189,7 @@ namespace CALDAREN.Client.Pages
             }
             catch (Exception e)
             {
+                pageCount--;
                 ErrorComponent.ShowError(e.Message, e.StackTrace);
             }
         }

@@ -46,6 +46,8 @@ namespace CALDAREN.Client.Pages
         {
             // A null list makes the markup show 25 skeleton rows until the new data arrives.
             holdingCompanies = null;
+            // The new rows arrive unsorted, so no column is marked as sorted.
+            CurrentSortColumn = null;
             StateHasChanged();
 
             await GetTableData(Model.CaldarenSite);

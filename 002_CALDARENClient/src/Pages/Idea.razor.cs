@@ -287,7 +287,8 @@ namespace CALDAREN.Client.Pages
             if (args.Location.ToLower().IndexOf("/idea/") > 0)
             {
                 var currentIdeaGuid = this.ideaGuid;
-                var newArgs = args.Location.Split("/");
+                // The query (such as ?event=) is not part of the idea guid.
+                var newArgs = args.Location.Split('?')[0].Split("/");
                 if (newArgs.Length == 7)
                     if (newArgs[6] != ideaGuid)
                     {
@@ -301,8 +302,15 @@ namespace CALDAREN.Client.Pages
                 Model.IdeaNavBtns = new List<IdeaNavBtns>();
                 StateHasChanged();
                 // Fetches from Model.CaldarenSite as set during initialisation, not from the new URL's
-                // site segment.
-                idea = await _ideaService.Get(Model.CaldarenSite, ideaGuid);
+                // site segment. A failure goes to the error component, as in initialisation.
+                try
+                {
+                    idea = await _ideaService.Get(Model.CaldarenSite, ideaGuid);
+                }
+                catch (Exception ex)
+                {
+                    ErrorComponent.ShowError(ex.Message, ex.StackTrace);
+                }
                 StateHasChanged();
             }
         }

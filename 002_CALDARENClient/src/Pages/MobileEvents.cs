@@ -68,7 +68,8 @@ namespace CALDAREN.Client.Pages
         contentBuilder.OpenElement(18, "div");
         contentBuilder.AddAttribute(19, "class", "dashboard__main-content row m-0 p-0");
 
-        if (_events.Count == 0)
+        // Placeholders only until a page has arrived; a site without events shows none.
+        if (_eventsPaged == null)
         {
           for (int index = 0; index < ITEMS_PER_PAGE; index++)
           {
@@ -110,7 +111,8 @@ namespace CALDAREN.Client.Pages
           1,
           this.ITEMS_PER_PAGE);
 
-        _events = _eventsPaged.Results.ToList();
+        // Inserted ahead of any page that a scroll has already added.
+        _events.InsertRange(0, _eventsPaged.Results);
       }
       catch (System.Exception e)
       {
@@ -133,6 +135,7 @@ namespace CALDAREN.Client.Pages
       }
       catch (System.Exception e)
       {
+        pageCount--;
         ErrorComponent.ShowError(e.Message, e.StackTrace);
       }
     }

@@ -209,27 +209,35 @@ namespace CALDAREN.Client.Pages
 			customValidator.ClearErrors();
 			isPreferencesBusy = true;
 
-			var response = await _preferences.UpdateUserDetails(userPreferences);
-			if (!response.IsSuccessStatusCode)
+			// A failed call, or an error answer without a readable list, is shown and frees the button.
+			try
 			{
-				var errorResponse = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
-				if (errorResponse.Count() > 0)
+				var response = await _preferences.UpdateUserDetails(userPreferences);
+				if (!response.IsSuccessStatusCode)
 				{
-					customValidator.DisplayErrors(errorResponse);
+					var errorResponse = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+					if (errorResponse.Count() > 0)
+					{
+						customValidator.DisplayErrors(errorResponse);
+					}
+				}
+				else
+				{
+					Model.UserPreferences.FullName = userPreferences.FullName;
+					Model.UserPreferences.PhoneNumber = userPreferences.PhoneNumber;
+
+					if (userPreferences.Email != Model.UserPreferences.Email)
+					{
+						await SignOutManager.SetSignOutState();
+						Navigation.NavigateTo("authentication/logout");
+					}
+
+					StateHasChanged();
 				}
 			}
-			else
+			catch (Exception e)
 			{
-				Model.UserPreferences.FullName = userPreferences.FullName;
-				Model.UserPreferences.PhoneNumber = userPreferences.PhoneNumber;
-
-				if (userPreferences.Email != Model.UserPreferences.Email)
-				{
-					await SignOutManager.SetSignOutState();
-					Navigation.NavigateTo("authentication/logout");
-				}
-
-				StateHasChanged();
+				ErrorComponent.ShowError(e.Message, e.StackTrace);
 			}
 
 			isPreferencesBusy = false;
@@ -242,20 +250,27 @@ namespace CALDAREN.Client.Pages
 			isPasswordBusy = true;
 			passwordUpdated = false;
 
-			var response = await _preferences.UpdateUserPassword(userPassword);
-			if (!response.IsSuccessStatusCode)
+			try
 			{
-				var errorResponse = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
-				if (errorResponse.Count() > 0)
+				var response = await _preferences.UpdateUserPassword(userPassword);
+				if (!response.IsSuccessStatusCode)
 				{
-					passwordValidator.DisplayErrors(errorResponse);
+					var errorResponse = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+					if (errorResponse.Count() > 0)
+					{
+						passwordValidator.DisplayErrors(errorResponse);
+					}
+				}
+				else
+				{
+					userPassword.Password = "";
+					userPassword.ConfirmPassword = "";
+					passwordUpdated = true;
 				}
 			}
-			else
+			catch (Exception e)
 			{
-				userPassword.Password = "";
-				userPassword.ConfirmPassword = "";
-				passwordUpdated = true;
+				ErrorComponent.ShowError(e.Message, e.StackTrace);
 			}
 
 			isPasswordBusy = false;

@@ -75,6 +75,8 @@ namespace CALDAREN.Client.Pages
                 }
                 catch (Exception e)
                 {
+                    // The error is shown over an empty result rather than skeletons that never end.
+                    _commentaries = new List<Commentary>();
                     ErrorComponent.ShowError(e.Message, e.StackTrace);
                 }
                 SearchQuery = searchQuery;

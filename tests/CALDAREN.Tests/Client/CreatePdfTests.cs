@@ -36,4 +36,20 @@ public class CreatePdfTests : IClassFixture<StubServer>
         Assert.True(document.IndexOf(commentaries[2].Title!) < document.IndexOf(commentaries[0].Title!));
         Assert.DoesNotContain(commentaries[1].Title!, document);
     }
+
+    [Fact]
+    public async Task AFailedRequest_IsShown_AndGenerateCanBePressedAgain()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Premium, "Asia", "Eu", "Usa");
+        await ctx.LoadSiteAccesses();
+        var commentaries = (await ctx.Get<ICommentary>().GetCommentariesForIdeaPaged(CaldarenSite.Eu, ElbeRetail, 1, 10)).Results.ToList();
+        var cut = ctx.Render<ErrorComponent>(p => p.AddChildContent<CreatePdf>(c => c.Add(x => x.Commentaries, commentaries).Add(x => x.IdeaGuid, ElbeRetail).Add(x => x.Site, "Europe")));
+        await cut.Find("button.create-pdf").ClickAsync(new());
+
+        await cut.Find($"input[id='{commentaries[0].CommentaryGuid}']").ChangeAsync(new ChangeEventArgs { Value = true });
+        await cut.Find("button.create-pdf__modal__apply-btn").ClickAsync(new());
+
+        cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".error-component__title")), TimeSpan.FromSeconds(15));
+        Assert.Single(cut.FindAll("button.create-pdf__modal__apply-btn"));
+    }
 }

@@ -82,6 +82,42 @@ public class DashboardTests : IDisposable
     }
 
     [Fact]
+    public async Task Dashboard_AScrollWhileFewFilteredItemsAskForMore_StoresNoPageTwice()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Premium, AllRegions);
+        ctx.Model.Filters = new List<IdeaType> { IdeaType.SC };
+        var cut = ctx.Render<DashboardEu>();
+        // Fewer than ten SC commentaries show while pages remain, so the next page is on its way.
+        IRenderedComponent<InfiniteScroll> scroll = null!;
+        cut.WaitForAssertion(() =>
+        {
+            Assert.InRange(ctx.Model.StoredDashboardData.Eu.CurrentPage, 1, ctx.Model.StoredDashboardData.Eu.TotalPages - 1);
+            scroll = cut.FindComponents<InfiniteScroll>().Single(s => s.Instance.ObserverTargetId == "observerTarget");
+        }, Wait);
+        await ScrollToEnd(scroll);
+
+        cut.WaitForAssertion(() => Assert.Equal(ctx.Model.StoredDashboardData.Eu.TotalPages, ctx.Model.StoredDashboardData.Eu.CurrentPage), Wait);
+        var ids = ctx.Model.StoredDashboardData.Eu.Commentaries.Select(c => c.CommentaryGuid).ToList();
+        Assert.Equal(ids.Distinct().Count(), ids.Count);
+    }
+
+    [Fact]
+    public async Task Dashboard_AFailedPage_IsShown_AndNotAskedForAgainUntilTheNextScroll()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Premium, AllRegions);
+        var cut = ctx.Render<ErrorComponent>(p => p.AddChildContent<DashboardEu>());
+        WaitUntilLoaded(ctx, cut);
+        _server.Dispose();
+
+        // Fewer than ten SC commentaries show, so the next page is asked for, and fails.
+        await cut.InvokeAsync(() => ctx.Model.Filters = new List<IdeaType> { IdeaType.SC });
+
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(".error-component__message"), m => m.TextContent.Contains("GetCommentaryData")), Wait);
+        await Task.Delay(1000);
+        Assert.Single(cut.FindAll(".error-component__message"), m => m.TextContent.Contains("GetCommentaryData"));
+    }
+
+    [Fact]
     public void Dashboard_OfARegionWithoutAccess_GoesToNoAccess()
     {
         using var ctx = new ClientContext(_server, StubServer.Standard, "Eu");
@@ -131,6 +167,15 @@ public class DashboardTests : IDisposable
             Assert.Equal(new[] { "SS" }, Types(".most-read-card"));
         }, Wait);
 
+        // A tick changes nothing until Apply; after Clear, the ticked types are the ones applied.
+        await cut.Find("button.filter").ClickAsync(new MouseEventArgs());
+        await cut.Find("#HcFilter").ChangeAsync(new ChangeEventArgs { Value = true });
+        Assert.Equal(new[] { IdeaType.SS }, ctx.Model.Filters);
+        await cut.FindAll(".modal button").Single(b => b.TextContent == "Clear").ClickAsync(new MouseEventArgs());
+        await cut.Find("#ScFilter").ChangeAsync(new ChangeEventArgs { Value = true });
+        await cut.FindAll(".modal button").Single(b => b.TextContent == "Apply").ClickAsync(new MouseEventArgs());
+        Assert.Equal(new[] { IdeaType.SC }, ctx.Model.Filters);
+
         await cut.Find("button.filter").ClickAsync(new MouseEventArgs());
         await cut.FindAll(".modal button").Single(b => b.TextContent == "Clear").ClickAsync(new MouseEventArgs());
         await cut.FindAll(".modal button").Single(b => b.TextContent == "Apply").ClickAsync(new MouseEventArgs());
@@ -159,6 +204,7 @@ public class DashboardTests : IDisposable
     public async Task GlobalPanel_PagesEachTab_AndKeepsEachSitesLists()
     {
         using var ctx = new ClientContext(_server, StubServer.Premium, AllRegions);
+        await ctx.LoadSiteAccesses();
         var cut = ctx.Render<GlobalCommentaries>(p => p.Add(g => g.site, "Usa"));
         cut.WaitForAssertion(() =>
         {

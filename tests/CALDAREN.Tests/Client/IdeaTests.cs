@@ -14,6 +14,7 @@ public class IdeaTests : IDisposable
 {
     private const string ElbeRetail = "5d662d71-5226-5dfe-94d9-1f31b24540aa";
     private const string SakuraEnergy = "00910373-38af-512d-a661-6cf3d170e7dd";
+    private const string KestrelFoods = "ff8aa4ca-2459-5c58-a325-c8c67e221ed0";
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
     private readonly StubServer _server = new();
     public void Dispose() => _server.Dispose();
@@ -52,6 +53,33 @@ public class IdeaTests : IDisposable
 
         await cut.FindComponent<IdeaCommentaries>().FindComponent<LoadMoreBtn>().Find("button").ClickAsync(new());
         cut.WaitForAssertion(() => Assert.Equal(11, cut.FindAll(".idea-commentaries__item").Count), Wait);
+    }
+
+    [Fact]
+    public async Task MovingToAnIdeaWithAQuery_LoadsIt_AndAnUnknownIdeaIsShownAsAnError()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Premium, "Asia", "Eu", "Usa");
+        await ctx.LoadSiteAccesses();
+        var cut = ctx.Render<ErrorComponent>(p => p.AddChildContent<Idea>(i => i.Add(x => x.site, "Eu").Add(x => x.ideaType, "MA").Add(x => x.ideaGuid, ElbeRetail)));
+        cut.WaitForAssertion(() => Assert.Contains("Elbe Retail", cut.Find(".idea-hero").TextContent), Wait);
+
+        await cut.InvokeAsync(() => ctx.Navigation.NavigateTo($"/Eu/idea/MA/{KestrelFoods}?event=abc"));
+        cut.WaitForAssertion(() => Assert.Contains("Kestrel Foods", cut.Find(".idea-hero").TextContent), Wait);
+
+        await cut.InvokeAsync(() => ctx.Navigation.NavigateTo($"/Eu/idea/MA/{Guid.NewGuid()}"));
+        cut.WaitForAssertion(() => Assert.Contains("404", cut.Find(".error-component__title").TextContent), Wait);
+    }
+
+    [Fact]
+    public async Task NavTable_AFailingCall_IsShownAsAnError()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Premium, "Asia", "Eu", "Usa");
+        await ctx.LoadSiteAccesses();
+        ctx.Model.CaldarenSite = CaldarenSite.Eu;
+
+        var cut = ctx.Render<ErrorComponent>(p => p.AddChildContent<IdeaNavTable>(t => t.Add(x => x.IdeaGuid, ElbeRetail).Add(x => x.IdeaType, "HC")));
+
+        cut.WaitForAssertion(() => Assert.Contains("404", cut.Find(".error-component__title").TextContent), Wait);
     }
 
     [Fact]

@@ -82,4 +82,21 @@ public class MyAccountTests : IDisposable
         cut.WaitForAssertion(() => Assert.Contains("Password updated", cut.Markup), Wait);
         Assert.NotNull(_server.SignIn(("premium", "NewPass1!")).GetAwaiter().GetResult());
     }
+
+    [Fact]
+    public async Task AFailedCall_IsShown_AndBothButtonsCanBePressedAgain()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Premium);
+        var cut = ctx.Render<CALDAREN.Client.Components.ErrorComponent>(p => p.AddChildContent<MyAccount>());
+        cut.WaitForAssertion(() => Assert.Equal("Pat Premium", cut.Find("#Name").GetAttribute("value")), Wait);
+        _server.Dispose();
+
+        await cut.FindAll("form")[0].SubmitAsync();
+        await cut.Find("#Password").ChangeAsync(new ChangeEventArgs { Value = "NewPass1!" });
+        await cut.Find("#ConfirmPassword").ChangeAsync(new ChangeEventArgs { Value = "NewPass1!" });
+        await cut.FindAll("form")[1].SubmitAsync();
+
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll(".error-component__title").Count), Wait);
+        Assert.All(cut.FindAll("form button"), b => Assert.False(b.HasAttribute("disabled")));
+    }
 }

@@ -41,14 +41,16 @@ public class ResourceTests : IClassFixture<StubServer>
 
         var file = resources.First(r => string.IsNullOrEmpty(r.Link));
         var fileBtn = ctx.Render<DownloadBtn>(p => p.Add(b => b.IdeaResource, file));
-        await fileBtn.Find("a").ClickAsync(new());
 
+        // The first click must find the URL in place.
         var url = new Uri(fileBtn.Find("a").GetAttribute("href")!);
         Assert.Equal("/resources/fileviewerapi", url.AbsolutePath);
         var query = System.Web.HttpUtility.ParseQueryString(url.Query);
         Assert.Equal(file.IdeaResourceGuid.ToString(), query["id"]);
         var expiry = DateTime.Parse(ExpiryCode.Decrypt(query["code"], "caldaren-stand-in-expiry-key")!).ToUniversalTime();
         Assert.InRange(expiry, DateTime.UtcNow.AddMinutes(9), DateTime.UtcNow.AddMinutes(11));
+        await fileBtn.Find("a").ClickAsync(new());
+        Assert.Contains("fileviewerapi?id=" + file.IdeaResourceGuid, fileBtn.Find("a").GetAttribute("href"));
     }
 
     [Fact]

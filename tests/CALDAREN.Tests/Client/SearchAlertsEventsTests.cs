@@ -50,6 +50,21 @@ public class SearchAlertsEventsTests : IDisposable
     }
 
     [Fact]
+    public async Task SearchBar_SearchAllItems_SendsTheWholeTerm()
+    {
+        using var ctx = new ClientContext(_server, StubServer.Premium, "Asia", "Eu", "Usa");
+        await ctx.LoadSiteAccesses();
+        var cut = ctx.Render<SearchBar>();
+        var typeahead = cut.FindComponent<BlazoredTypeahead<IdeaSearchResult, IdeaSearchResult>>().Instance;
+
+        await cut.InvokeAsync(() => typeahead.SearchMethod("Elbe & Co #1+"));
+        await cut.Find(".search-bar__submit").ClickAsync(new());
+
+        var query = Microsoft.AspNetCore.WebUtilities.QueryHelpers.ParseQuery(new Uri(ctx.Navigation.Uri).Query);
+        Assert.Equal("Elbe & Co #1+", query["search"].ToString());
+    }
+
+    [Fact]
     public void SearchPage_ListsTheCommentariesThatContainTheTerm()
     {
         using var ctx = new ClientContext(_server, StubServer.Premium, "Asia", "Eu", "Usa");
@@ -68,9 +83,7 @@ public class SearchAlertsEventsTests : IDisposable
     {
         using var ctx = new ClientContext(_server, StubServer.Premium);
 
-        var response = await ctx.Get<ISearch>().FuzzySearch("El", 1, 10);
-
-        Assert.Null(response.Results);
+        await Assert.ThrowsAsync<HttpRequestException>(() => ctx.Get<ISearch>().FuzzySearch("El", 1, 10));
     }
 
     [Fact]
@@ -89,10 +102,15 @@ public class SearchAlertsEventsTests : IDisposable
     public async Task Alerts_ALinkAlertsCard_OpensItsLink()
     {
         using var ctx = new ClientContext(_server, StubServer.Premium, "Asia", "Eu", "Usa");
+        await ctx.LoadSiteAccesses();
         var cut = ctx.Render<Alerts>();
-        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(".alerts__alert-card a"), a => a.TextContent.Contains("Miro: Initiation")), Wait);
-
-        await cut.FindAll(".alerts__alert-card a").Single(a => a.TextContent.Contains("Miro: Initiation")).ClickAsync(new());
+        // The href is in place before the first click. The page has done loading once the count is 0.
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Equal("https://filings.example/asia/62", cut.FindAll(".alerts__alert-card a").Single(a => a.TextContent.Contains("Miro: Initiation")).GetAttribute("href"));
+            Assert.Equal(0, ctx.Model.UnreadAlertCount);
+        }, Wait);
+        await cut.InvokeAsync(() => cut.FindAll(".alerts__alert-card a").Single(a => a.TextContent.Contains("Miro: Initiation")).ClickAsync(new()));
 
         Assert.Equal("https://filings.example/asia/62", cut.FindAll(".alerts__alert-card a").Single(a => a.TextContent.Contains("Miro: Initiation")).GetAttribute("href"));
     }

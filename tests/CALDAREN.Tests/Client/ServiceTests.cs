@@ -54,7 +54,8 @@ public class ServiceTests : IDisposable
     {
         using var ctx = new ClientContext(_server, StubServer.Premium);
         await ctx.LoadSiteAccesses();
-        const string html = "<a href=\"https://eu.research-portal.example/resources/fileviewer/abc\">a</a> <a href=\"https://other.example/page\">b</a>";
+        const string html = "<a href=\"https://eu.research-portal.example/resources/fileviewer/abc\">a</a> <a href=\"https://other.example/page\">b</a>"
+            + " <a HREF='https://eu.research-portal.example/resources/fileviewer/def'>c</a>";
 
         var result = ctx.Get<ISecurity>().ReplaceSecureUrls(CaldarenSite.Eu, html);
 
@@ -65,5 +66,6 @@ public class ServiceTests : IDisposable
         var expiry = DateTime.Parse(ExpiryCode.Decrypt(query["code"], "caldaren-stand-in-expiry-key")!).ToUniversalTime();
         Assert.InRange(expiry, DateTime.UtcNow.AddMinutes(29), DateTime.UtcNow.AddMinutes(31));
         Assert.Contains("https://other.example/page", result);
+        Assert.Matches("<a HREF='https://[^']*/resources/fileviewerapi\\?id=def&[^']*'>c</a>$", result);
     }
 }

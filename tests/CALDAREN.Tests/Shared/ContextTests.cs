@@ -62,4 +62,12 @@ public class ContextTests
         Assert.Equal("Microsoft.EntityFrameworkCore.SqlServer", context.Database.ProviderName);
         Assert.Contains("caldaren_test", context.Database.GetConnectionString());
     }
+
+    [Fact]
+    public void Fallback_ChecksTheServerCertificate()
+    {
+        using var context = new CALDAREN_Context();
+        var connection = new Microsoft.Data.SqlClient.SqlConnectionStringBuilder(context.Database.GetConnectionString());
+        Assert.False(connection.TrustServerCertificate);
+    }
 }
