@@ -41,9 +41,8 @@ namespace CALDAREN.Shared.Data
         /// </summary>
         private static DbContextOptions GetOptions(string connectionString)
         {
-            // The extension method is called in static form on a fresh non-generic builder. Only
-            // the built options are handed to the base constructor.
-            return SqlServerDbContextOptionsExtensions.UseSqlServer(new DbContextOptionsBuilder(), connectionString).Options;
+            // Only the built options are handed to the base constructor.
+            return new DbContextOptionsBuilder().UseSqlServer(connectionString).Options;
         }
 
         public virtual DbSet<AspNetRoles> AspNetRoles { get; set; }

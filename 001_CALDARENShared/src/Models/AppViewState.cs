@@ -128,18 +128,18 @@ namespace CALDAREN.Shared.Models
                 ShowMAArchived = !ShowMAArchived;
         }
 
-        private int _readAlertCount;
+        private int _unreadAlertCount;
         /// <summary>
         /// Assigning the current count again raises no event.
         /// </summary>
         public int UnreadAlertCount
         {
-            get => _readAlertCount;
+            get => _unreadAlertCount;
             set
             {
-                if(value != _readAlertCount)
+                if(value != _unreadAlertCount)
                 {
-                    _readAlertCount = value;
+                    _unreadAlertCount = value;
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(UnreadAlertCount)));
                 }
             }
@@ -183,7 +183,7 @@ namespace CALDAREN.Shared.Models
         /// <summary>
         /// Flips ShowSSArchived through its property, which raises the change event.
         /// </summary>
-        public void ToggleHCArchived()
+        public void ToggleSSArchived()
         {
             ShowSSArchived = !ShowSSArchived;
         }

@@ -39,7 +39,7 @@ public interface IAppViewState : INotifyPropertyChanged
     /// </summary>
     public DateTime SearchIdeasLastUpdated { get; set; }
     public void ToggleMAArchived();
-    public void ToggleHCArchived();
+    public void ToggleSSArchived();
     public bool UserHasSiteAccess(CaldarenSite site);
     /// <summary>
     /// Nullable, so callers must handle there being no device.
