@@ -40,7 +40,7 @@ namespace CALDAREN.Client
             services.AddScoped<IIdeaService, IdeaService>();
             services.AddScoped<IMergerArbitrage, MergerArbitrageService>();
             services.AddScoped<IPreferences, PreferencesService>();
-            services.AddScoped<ISearch, ISearchService>();
+            services.AddScoped<ISearch, SearchService>();
             services.AddScoped<ISecurity, SecurityService>();
             services.AddScoped<ISsScService, SsScService>();
             services.AddScoped<IAlerts, AlertsService>();

@@ -9,11 +9,11 @@ using CALDAREN.Shared.Requests;
 namespace CALDAREN.Client.Interfaces
 {
 #pragma warning disable CS1591
-    public class ISearchService : ISearch
+    public class SearchService : ISearch
     {
         private readonly HttpClient _http;
 
-        public ISearchService(IHttpClientFactory clientFactory)
+        public SearchService(IHttpClientFactory clientFactory)
         {
             _http = clientFactory.CreateClient("CALDAREN.ServerAPI");
         }
