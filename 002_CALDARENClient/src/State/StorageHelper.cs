@@ -22,17 +22,17 @@ namespace CALDAREN.Client.State
 
         private bool hasLoaded;
 
-        protected override void BuildRenderTree(RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             // Until loading finishes, the children are not rendered at all and a loading message
             // stands in their place.
             if (hasLoaded)
             {
-                __builder.AddContent(0, ChildContent);
+                builder.AddContent(0, ChildContent);
                 return;
             }
-            __builder.AddContent(1, "    ");
-            __builder.AddMarkupContent(2, "<p>AppViewState Loading...</p>\r\n");
+            builder.AddContent(1, "    ");
+            builder.AddMarkupContent(2, "<p>AppViewState Loading...</p>\r\n");
         }
 
         [Parameter]
