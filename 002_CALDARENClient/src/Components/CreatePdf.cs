@@ -82,7 +82,7 @@ public class CreatePdf : ComponentBase
         body.AddMarkupContent(17, "\r\n\t\t\t\t");
         body.OpenComponent<ToggleSwitch>(18);
         body.AddAttribute(19, "ToggleName", "Select all");
-        body.AddAttribute(20, "OnChangeCallback", (object)EventCallback.Factory.Create<bool>(this, ToggleSelectAll));
+        body.AddAttribute(20, "OnChangeCallback", EventCallback.Factory.Create<bool>(this, ToggleSelectAll));
         body.CloseComponent();
         body.AddMarkupContent(21, "\r\n\t\t\t");
         body.CloseElement();
@@ -101,7 +101,7 @@ public class CreatePdf : ComponentBase
             body.OpenElement(28, "input");
             // The hidden checkbox and its label are tied by CommentaryGuid, so clicking the label
             // toggles the box. Guids must therefore be unique within the list.
-            body.AddAttribute(29, "id", (object)commentary.CommentaryGuid);
+            body.AddAttribute(29, "id", commentary.CommentaryGuid);
             body.AddAttribute(30, "type", "checkbox");
             body.AddAttribute(31, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, args => { SelectPdf(commentary.Id, args.Value); }));
             // Checked state comes from _commentaryIds, so "Select all" updates every box when the
@@ -111,7 +111,7 @@ public class CreatePdf : ComponentBase
             body.CloseElement();
             body.AddMarkupContent(34, "\r\n\t\t\t\t");
             body.OpenElement(35, "label");
-            body.AddAttribute(36, "for", (object)commentary.CommentaryGuid);
+            body.AddAttribute(36, "for", commentary.CommentaryGuid);
             body.AddAttribute(37, "class", "btn btn-block btn-primary create-pdf__button remove-btn-outline");
             body.AddMarkupContent(38, "\r\n\t\t\t\t\t");
             body.AddContent(39, commentary.Title);

@@ -88,8 +88,8 @@ public class Events : ViewModelBase
         {
             builder.AddContent(23, "        ");
             builder.OpenComponent<LoadMoreBtn>(24);
-            builder.AddAttribute(25, "OnClickCallback", (object)EventCallback.Factory.Create(this, LoadMore));
-            builder.AddAttribute(26, "IsLoading", (object)IsEventsLoading);
+            builder.AddAttribute(25, "OnClickCallback", EventCallback.Factory.Create(this, LoadMore));
+            builder.AddAttribute(26, "IsLoading", IsEventsLoading);
             builder.CloseComponent();
             builder.AddMarkupContent(27, "\r\n");
         }

@@ -47,7 +47,7 @@ namespace CALDAREN.Client.Components
         {
             // This keeps a reference to the model's list, not a copy, so the Add below changes
             // Model.IdeaNavBtns itself.
-            _ideaNavBtns = base.Model.IdeaNavBtns;
+            _ideaNavBtns = Model.IdeaNavBtns;
             try
             {
                 navTable = await _ideaService.GetNav(Model.CaldarenSite, IdeaGuid);

@@ -76,7 +76,7 @@ namespace CALDAREN.Client.Components
             if (_notes.Count < totalCount)
             {
                 builder.OpenComponent<LoadMoreBtn>(17);
-                builder.AddAttribute(18, "OnClickCallback", EventCallback.Factory.Create(this, new Action(LoadMore)));
+                builder.AddAttribute(18, "OnClickCallback", EventCallback.Factory.Create(this, LoadMore));
                 // Passed on every render so the button can show its busy state while LoadMore is
                 // waiting on the next page.
                 builder.AddAttribute(19, "IsLoading", IsNotesLoading);

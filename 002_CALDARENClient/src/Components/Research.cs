@@ -78,7 +78,7 @@ namespace CALDAREN.Client.Components
             if (_research.Count < totalCount)
             {
                 builder.OpenComponent<LoadMoreBtn>(16);
-                builder.AddAttribute(17, "OnClickCallback", EventCallback.Factory.Create(this, new Action(LoadMore)));
+                builder.AddAttribute(17, "OnClickCallback", EventCallback.Factory.Create(this, LoadMore));
                 builder.AddAttribute(18, "IsLoading", IsResearchLoading);
                 builder.CloseComponent();
             }

@@ -53,7 +53,7 @@ namespace CALDAREN.Client.Pages
                     navBuilder.OpenComponent<ToggleSwitch>(4);
                     navBuilder.AddAttribute(5, "ToggleName", "Show read alerts");
                     navBuilder.AddAttribute(6, "OnChangeCallback", EventCallback.Factory.Create<bool>(this, ToggleShowReadAlerts));
-                    navBuilder.AddAttribute(7, "IsSelected", (object)Model.ShowReadAlerts);
+                    navBuilder.AddAttribute(7, "IsSelected", Model.ShowReadAlerts);
                     navBuilder.CloseComponent();
                 }));
                 headerBuilder.CloseComponent();
@@ -267,7 +267,7 @@ namespace CALDAREN.Client.Pages
         {
             if (item.IsLocked)
             {
-                jsRuntime.InvokeVoidAsync("bootstrapInteropt.showModal", new object[] { "PremiumLockedModal" });
+                jsRuntime.InvokeVoidAsync("bootstrapInteropt.showModal", "PremiumLockedModal");
             }
             else
             {

@@ -29,8 +29,8 @@ namespace CALDAREN.Client.Pages
         {
             builder.OpenComponent<RemoteAuthenticatorView>(0);
             builder.AddAttribute(1, "Action", Action);
-            builder.AddAttribute(2, "OnLogInSucceeded", EventCallback.Factory.Create<RemoteAuthenticationState>(this, new Func<Task>(OnLogInSucceeded)));
-            builder.AddAttribute(3, "OnLogOutSucceeded", EventCallback.Factory.Create<RemoteAuthenticationState>(this, new Action(OnLogOutSucceeded)));
+            builder.AddAttribute(2, "OnLogInSucceeded", EventCallback.Factory.Create<RemoteAuthenticationState>(this, OnLogInSucceeded));
+            builder.AddAttribute(3, "OnLogOutSucceeded", EventCallback.Factory.Create<RemoteAuthenticationState>(this, OnLogOutSucceeded));
 
             // Page you get to after log in
             builder.AddAttribute(4, "LoggingIn", StatusPanel(

@@ -140,7 +140,7 @@ namespace CALDAREN.Client.Pages
             // Matches widths below the lg breakpoint of 992px, used with the chosen view to pick
             // compact cards.
             builder.AddAttribute(19, "Media", "(max-width: 991.98px)");
-            builder.AddAttribute(20, "Matches", (object)IsMediumOrSmaller);
+            builder.AddAttribute(20, "Matches", IsMediumOrSmaller);
             // Keeps the flag in step with the media query; the resulting re-render switches the
             // card layout.
             builder.AddAttribute(21, "MatchesChanged", EventCallback.Factory.Create<bool>(this, value => { IsMediumOrSmaller = value; }));

@@ -62,7 +62,7 @@ namespace CALDAREN.Client.Pages
       builder.OpenComponent<InfiniteScroll>(14);
       builder.AddAttribute(15, "ObserverTargetId", "observerTarget");
       builder.AddAttribute(16, "ObservableTargetReached",
-        EventCallback.Factory.Create<bool>(this, new Func<Task>(LoadMoreCommentaries)));
+        EventCallback.Factory.Create<bool>(this, LoadMoreCommentaries));
       builder.AddAttribute(17, "ChildContent", (RenderFragment)(contentBuilder =>
       {
         contentBuilder.OpenElement(18, "div");

@@ -66,7 +66,7 @@ namespace CALDAREN.Client.Pages
 				builder.OpenComponent<EditForm>(9);
 				builder.AddAttribute(10, "Model", userPreferences);
 				builder.AddAttribute(11, "OnValidSubmit",
-					EventCallback.Factory.Create<EditContext>(this, new Func<Task>(HandleValidUserDetailsSubmit)));
+					EventCallback.Factory.Create<EditContext>(this, HandleValidUserDetailsSubmit));
 				builder.AddAttribute(12, "ChildContent", (RenderFragment<EditContext>)(context => BuildUserDetailsForm));
 				builder.CloseComponent();
 				builder.CloseElement();
@@ -81,7 +81,7 @@ namespace CALDAREN.Client.Pages
 			builder.OpenComponent<EditForm>(18);
 			builder.AddAttribute(19, "Model", userPassword);
 			builder.AddAttribute(20, "OnValidSubmit",
-				EventCallback.Factory.Create<EditContext>(this, new Func<Task>(HandleValidUserPasswordSubmit)));
+				EventCallback.Factory.Create<EditContext>(this, HandleValidUserPasswordSubmit));
 			builder.AddAttribute(21, "ChildContent", (RenderFragment<EditContext>)(context => BuildUserPasswordForm));
 			builder.CloseComponent();
 			builder.CloseElement();

@@ -36,7 +36,6 @@ namespace CALDAREN.Client.State
             InvokeAsync(() =>
             {
                 StateHasChanged();
-                return;
             });
         }
 
