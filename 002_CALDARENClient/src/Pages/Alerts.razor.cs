@@ -28,7 +28,7 @@ namespace CALDAREN.Client.Pages
         [Inject] ISecurity _security { get; set; }
         [Inject] IAlerts _alertsService { get; set; }
         /// <summary>
-        /// Page size for every request, both the first load and each LoadMoreCommentaries call.
+        /// Page size for every request, both the first load and each LoadMoreAlerts call.
         /// </summary>
         int ITEMS_PER_PAGE = 20;
         int pageCount;
@@ -70,7 +70,7 @@ namespace CALDAREN.Client.Pages
             builder.AddAttribute(12, "ObserverTargetId", "observerTarget");
             // Fires each time the observerTarget div becomes visible, so this handler runs once
             // per page that is scrolled into view.
-            builder.AddAttribute(13, "ObservableTargetReached", EventCallback.Factory.Create<bool>(this, e => LoadMoreCommentaries()));
+            builder.AddAttribute(13, "ObservableTargetReached", EventCallback.Factory.Create<bool>(this, e => LoadMoreAlerts()));
             builder.AddAttribute(14, "ChildContent", (RenderFragment)RenderAlertList);
             builder.CloseComponent();
 
@@ -228,7 +228,7 @@ namespace CALDAREN.Client.Pages
             catch (Exception e) { ErrorComponent.ShowError(e.Message, e.StackTrace); }
         }
 
-        protected async Task LoadMoreCommentaries()
+        protected async Task LoadMoreAlerts()
         {
             // The page number is incremented before the check, so it also moves on when nothing is
             // fetched.

@@ -84,28 +84,28 @@ namespace CALDAREN.Client.Pages
             // re-rendered.
             if (user.Identity.IsAuthenticated)
             {
-                Task task = Task.Run(async () =>
+                Task deviceTask = Task.Run(async () =>
                 {
                     Model.ActiveUserDevice = await _security.SetActiveUserDevice();
                     StateHasChanged();
                 });
-                tasks.Add(task);
+                tasks.Add(deviceTask);
 
-                Task task2 = Task.Run(async () =>
+                Task preferencesTask = Task.Run(async () =>
                 {
                     Model.UserPreferences = await _preferences.GetUserPreferences();
 
                     StateHasChanged();
                 });
-                tasks.Add(task2);
+                tasks.Add(preferencesTask);
 
-                Task task3 = Task.Run(async () =>
+                Task siteAccessesTask = Task.Run(async () =>
                 {
                     Model.UserSiteAccesses = await _security.GetUserSiteAccesses();
 
                     StateHasChanged();
                 });
-                tasks.Add(task3);
+                tasks.Add(siteAccessesTask);
 
                 // If any load throws, WhenAll rethrows here. Values from loads that did succeed
                 // stay set on Model.

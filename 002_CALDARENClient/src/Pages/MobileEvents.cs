@@ -62,7 +62,7 @@ namespace CALDAREN.Client.Pages
       builder.OpenComponent<InfiniteScroll>(14);
       builder.AddAttribute(15, "ObserverTargetId", "observerTarget");
       builder.AddAttribute(16, "ObservableTargetReached",
-        EventCallback.Factory.Create<bool>(this, LoadMoreCommentaries));
+        EventCallback.Factory.Create<bool>(this, LoadMoreEvents));
       builder.AddAttribute(17, "ChildContent", (RenderFragment)(contentBuilder =>
       {
         contentBuilder.OpenElement(18, "div");
@@ -120,7 +120,7 @@ namespace CALDAREN.Client.Pages
       }
     }
 
-    protected async Task LoadMoreCommentaries()
+    protected async Task LoadMoreEvents()
     {
       this.pageCount++;
 
