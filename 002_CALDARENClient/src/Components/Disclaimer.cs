@@ -9,8 +9,8 @@ using CALDAREN.Shared.Models;
 namespace CALDAREN.Client.Components;
 
 /// <summary>
-/// Renders a link to the region's disclaimer PDF. The target is chosen once, on initialisation,
-/// from the site parameter.
+/// Renders a link to the region's disclaimer PDF. The target is chosen from the site parameter
+/// each time the parameters are set.
 /// </summary>
 public class Disclaimer : ComponentBase
 {

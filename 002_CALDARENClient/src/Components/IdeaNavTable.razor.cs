@@ -53,7 +53,7 @@ namespace CALDAREN.Client.Components
                 navTable = await _ideaService.GetNav(Model.CaldarenSite, IdeaGuid);
                 if(navTable != null)
                 {
-                    // The NAVTABLE button goes into the list shared through Model only when a
+                    // The NavTable button goes into the list shared through Model only when a
                     // table comes back, so other components list it only when there is data.
                     _ideaNavBtns.Add(IdeaNavBtns.NavTable);
                 }
@@ -95,7 +95,7 @@ namespace CALDAREN.Client.Components
                     BuildAssetRow(builder, 9, placeholderCells);
                 }
 
-                // The discount cell gets its class here without bold. Only the real value at 100
+                // The discount cell gets its class here without bold. Only the real value at 12
                 // adds bold.
                 BuildSummaryRows(builder, 10, BuildRedact, BuildRedact, BuildRedact, BuildRedact,
                     "idea-nav-table__discount-to-nav");

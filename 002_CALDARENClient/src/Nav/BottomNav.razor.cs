@@ -126,7 +126,7 @@ namespace CALDAREN.Client.Nav
 
         private void BuildIdeasBody(RenderTreeBuilder body)
         {
-            // For example, a site value of CaldarenEu gives "/CaldarenEu/ma".
+            // For example, a site value of Eu gives "/Eu/ma".
             var sitePath = "/" + Model.CaldarenSite.ToString();
 
             body.AddMarkupContent(0, "<p class=\"bottom-nav__modal-text\">Browse by idea type by making a selection below</p>");

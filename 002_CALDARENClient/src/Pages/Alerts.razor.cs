@@ -260,8 +260,7 @@ namespace CALDAREN.Client.Pages
 
         /// <summary>
         /// Locked resources open the premium modal instead of setting a URL. A download URL is
-        /// generated when the resource has no Link; otherwise the Link itself is opened. The last
-        /// argument, 10, is passed through as given.
+        /// generated when the resource has no Link; otherwise the Link itself is opened.
         /// </summary>
         private void GenerateUrl(IdeaResource item)
         {
