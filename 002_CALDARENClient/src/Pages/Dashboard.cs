@@ -90,7 +90,7 @@ namespace CALDAREN.Client.Pages
 			// means it loaded with no results.
 			if (StoredMostReadSiteData.MostRead == null)
 			{
-				for (int i = 0; i < 3; i++)
+				for (int i = 0; i < NUMBER_OF_MOST_READ_ITEMS; i++)
 				{
 					builder.OpenComponent<MiniCommentaryCardSkeleton>(9);
 					builder.CloseComponent();

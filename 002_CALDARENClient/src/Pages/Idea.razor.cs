@@ -286,7 +286,6 @@ namespace CALDAREN.Client.Pages
             // non-idea URLs.
             if (args.Location.ToLower().IndexOf("/idea/") > 0)
             {
-                var currentIdeaGuid = this.ideaGuid;
                 // The query (such as ?event=) is not part of the idea guid.
                 var newArgs = args.Location.Split('?')[0].Split("/");
                 if (newArgs.Length == 7)
